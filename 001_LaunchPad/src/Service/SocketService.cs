@@ -1,0 +1,124 @@
+using Microsoft.AspNetCore.SignalR.Client;
+using Newtonsoft.Json;
+using LaunchPad.DataModel;
+using LaunchPad.Model;
+using System;
+using System.Threading.Tasks;
+
+namespace LaunchPad.Service
+{
+    /// <summary>
+    /// Holds the single static hub connection and wraps hub event subscriptions.
+    /// </summary>
+    public class SocketService
+    {
+        /// <summary>
+        /// websocket连接路径
+        /// </summary>
+        private static readonly string connectUrl = GlobalVariable.serviceadress + "/main/signalr-hubs/chat";
+
+        /// <summary>
+        /// Hubconection对象
+        /// </summary>
+        public static Microsoft.AspNetCore.SignalR.Client.HubConnection hubConnection { get; private set; }
+
+        /// <summary>
+        /// 创建websocket链接，默认断线重连
+        /// </summary>
+        public static async Task<HubConnection> BuildConnection()
+        {
+            // Stops the old connection before replacing it, so only one connection receives hub
+            // events. Handlers stay on the old object, so the On* methods must be called again
+            // after each build.
+            if (hubConnection != null)
+            {
+                await hubConnection.StopAsync();
+            }           
+            hubConnection = new HubConnectionBuilder().WithUrl(connectUrl, options =>
+            {
+               // Called on every connect and reconnect, so it reads the current Tokken.Mytokken
+               // each time. The "Bearer " prefix is stripped because the client adds its own
+               // bearer scheme.
+               options.AccessTokenProvider = () => Task.FromResult<string>(Tokken.Mytokken.Replace("Bearer ", ""));
+                     
+            }).WithAutomaticReconnect().Build();//默认断线重连
+
+            // Throws if the first connect fails. Automatic reconnect only applies after a
+            // successful start.
+            await hubConnection.StartAsync();  //建立连接
+            return hubConnection;
+        }
+
+        #region 事件监听
+        /// <summary>
+        /// 注册监听的方法
+        /// </summary>
+        /// <param name="action"></param>
+        public static void OnGroupCreated(Action<GroupModel> action)
+        {
+            // Requires BuildConnection first, or hubConnection is null. Every call adds another
+            // handler, so subscribing twice invokes the action twice.
+            hubConnection.On<object>("GroupCreated", prj => action.Invoke(DeserializeObject<GroupModel>(prj)));
+        }
+        public static void OnGroupUpdated(Action<GroupModel> action)
+        {
+            hubConnection.On<object>("GroupUpdated", prj => action.Invoke(DeserializeObject<GroupModel>(prj)));
+        }
+        public static void OnGroupClosed(Action<GroupModel> action)
+        {
+            hubConnection.On<object>("GroupClosed", prj => action.Invoke(DeserializeObject<GroupModel>(prj)));
+        }
+        public static void OnGroupDeleted(Action<GroupModel> action)
+        {
+            hubConnection.On<object>("GroupDeleted", prj => action.Invoke(DeserializeObject<GroupModel>(prj)));
+        }
+        public static void OnGroupJoined(Action<GroupUserJoinModel> action)
+        {
+            hubConnection.On<object>("GroupJoined", prj => action.Invoke(DeserializeObject<GroupUserJoinModel>(prj)));
+        }
+        public static void OnGroupQuited(Action<UserQuitModel> action)
+        {
+            hubConnection.On<object>("GroupQuited", prj => action.Invoke(DeserializeObject<UserQuitModel>(prj)));
+        }
+        public static void OnGroupUserRemoved(Action<UserRemoveModel> action)
+        {
+            hubConnection.On<object>("GroupUserRemoved", prj => action.Invoke(DeserializeObject<UserRemoveModel>(prj)));
+        }
+        public static void OnMessageCreated(Action<MessageModel> action)
+        {
+            hubConnection.On<object>("MessageCreated", prj => action.Invoke(DeserializeObject<MessageModel>(prj)));
+        }
+        public static void OnMessageUpdated(Action<MessageModel> action)
+        {
+            hubConnection.On<object>("MessageUpdated", prj => action.Invoke(DeserializeObject<MessageModel>(prj)));
+        }
+        public static void OnMessageRovoked(Action<MessageModel> action)
+        {
+            // Subscribes to the hub method "MessageRevoked"; that string, not this method's name,
+            // must match the server.
+            hubConnection.On<object>("MessageRevoked", prj => action.Invoke(DeserializeObject<MessageModel>(prj)));
+        }
+        public static void OnGroupFileTransformed(Action<GroupTransformFileModel> action)
+        {
+            hubConnection.On<object>("GroupFileTransformed", prj => action.Invoke(DeserializeObject<GroupTransformFileModel>(prj)));
+        }
+        public static void OnMessageFileTransformed(Action<MessageTransformFileModel> action)
+        {
+            hubConnection.On<object>("MessageFileTransformed", prj => action.Invoke(DeserializeObject<MessageTransformFileModel>(prj)));
+        }
+        #endregion
+
+        /// <summary>
+        /// Json反序列化（Object类型）
+        /// </summary>
+        /// <typeparam name="T"></typeparam>
+        /// <param name="obj"></param>
+        /// <returns></returns>
+        public static T DeserializeObject<T>(object obj)
+        {
+            // Relies on the payload object's ToString returning its JSON text. A null payload
+            // throws NullReferenceException.
+            return JsonConvert.DeserializeObject<T>(obj.ToString());
+        }
+    }
+}
