@@ -2,7 +2,7 @@ using Capturescreen;
 using log4net;
 using LaunchPad.DataModel;
 using LaunchPad.Model;
-using LaunchPad.UILayer;
+using LocalUpdater.Model;
 using Newtonsoft.Json;
 using RestSharp;
 using System;
@@ -16,7 +16,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Media.Imaging;
 using MessageModel = LaunchPad.DataModel.MessageModel;
-using WeChat.Tools;
 
 namespace LaunchPad.Interface
 {

@@ -1,13 +1,10 @@
 using LaunchPad.Service;
-using LaunchPad.ViewModels;
 using System;
 using System.Security.Policy;
 using System.Windows;
 using System.Windows.Documents;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
-using WeChat.Tools.WPF;
-using LaunchPad.Messenger;
 
 namespace LaunchPad.Model
 {

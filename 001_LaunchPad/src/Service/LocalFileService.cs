@@ -1,4 +1,5 @@
 using LaunchPad.Model;
+using LocalUpdater.Model;
 using System;
 using System.Collections.Generic;
 using System.IO;

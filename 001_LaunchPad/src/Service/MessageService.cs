@@ -19,6 +19,7 @@ using LaunchPad.DataModel;
 using System.Threading.Tasks;
 using LaunchPad.View;
 using LaunchPad.UIUtils;
+using LocalUpdater.Model;
 using System.Net;
 
 namespace LaunchPad.Service
@@ -199,7 +200,7 @@ namespace LaunchPad.Service
                                     {
                                         RealDisplayPath = path,
                                         Status = FileStatus.Saved,
-                                        Type = FileType.Img
+                                        Type = FileType.Image
                                     };
                                     AllFiles.Add(fileModel1);
                                 }
@@ -211,7 +212,7 @@ namespace LaunchPad.Service
                                 {
                                     RealDisplayPath = path1,
                                     Status = FileStatus.Saved,
-                                    Type = FileType.Img
+                                    Type = FileType.Image
                                 };
                                 AllFiles.Add(fileModel2);
                             }

@@ -2,6 +2,7 @@ using Microsoft.AspNetCore.SignalR.Client;
 using Newtonsoft.Json;
 using LaunchPad.DataModel;
 using LaunchPad.Model;
+using LocalUpdater.Model;
 using System;
 using System.Threading.Tasks;
 

@@ -8,13 +8,14 @@ using System.Windows.Controls;
 using static System.Net.Mime.MediaTypeNames;
 using System.Drawing;
 using System.IO;
-using WinFormsApp2;
 using static System.Windows.Forms.VisualStyles.VisualStyleElement.Window;
 using LaunchPad.Model;
 using LaunchPad.DataModel;
 using FileType = LaunchPad.DataModel.FileType;
 using LaunchPad.Service;
 using LaunchPad.Interface;
+using LocalUpdater.Model;
+using LocalUpdater.Utils;
 
 namespace LaunchPad.UIUtils
 {

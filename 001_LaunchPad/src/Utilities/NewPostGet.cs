@@ -1,4 +1,5 @@
 using LaunchPad.Model;
+using LocalUpdater.Model;
 using Newtonsoft.Json;
 using RestSharp;
 using System;

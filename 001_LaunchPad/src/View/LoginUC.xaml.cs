@@ -3,6 +3,7 @@ using LaunchPad.Interface;
 using LaunchPad.Model;
 using LaunchPad.Service;
 using LaunchPad.Utilities;
+using LocalUpdater.Utils;
 using System;
 using System.Diagnostics;
 using System.IO;

@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Forms;
-using LaunchPad.Common;
 using LaunchPad.Interface;
 using LaunchPad.Model;
 using LaunchPad.Service;

@@ -8,6 +8,7 @@ using LaunchPad.DataModel;
 using LaunchPad.Interface;
 using LaunchPad.Model;
 using LaunchPad.Service;
+using LocalUpdater.Model;
 using System.Windows.Input;
 using System.Threading;
 using CefSharp;

@@ -3,7 +3,6 @@ using System.IO;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Imaging;
-using LaunchPad.Common;
 using LaunchPad.Interface;
 using LaunchPad.Model;
 using LaunchPad.Service;

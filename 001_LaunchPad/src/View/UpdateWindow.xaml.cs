@@ -1,4 +1,5 @@
 using LaunchPad.Model;
+using LocalUpdater.Model;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
