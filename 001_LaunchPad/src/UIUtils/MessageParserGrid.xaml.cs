@@ -137,6 +137,7 @@ namespace LaunchPad.UIUtils
                 // stays visible after the window passes.
                 if (info.Creator != null && info.Creator.UserId == UserLogined.UserID)
                 {
+                    parser.EditMenu.Visibility = Visibility.Visible;
                     if (DateTime.Now.Subtract(info.CreationTime).TotalMinutes <= 2)
                     {
                         parser.DeleteMenu.Visibility = Visibility.Visible;
@@ -624,6 +625,36 @@ namespace LaunchPad.UIUtils
                         Id = this.MeDocumentX.Id
                     };
                     MyServiceProvider.GetService<Interface.ApiInterface>().ProjectTalkMessageEdit(messageEdit);
+                }
+            }
+        }
+
+        /// <summary>
+        /// 转发：选择讨论后把这条消息的内容和附件发到每个选中的讨论
+        /// </summary>
+        private async void ForwardMenu_Click(object sender, RoutedEventArgs e)
+        {
+            if (!this.CheckMessageHasSend())
+            {
+                return;
+            }
+
+            var window = new ForwardGroupList();
+            var vm = new ForwardGroupListVM(ReplyUtils.mainUCVM.Contact_latest);
+            vm.MainWindow = window;
+            window.DataContext = vm;
+            if (window.ShowDialog() == true)
+            {
+                var api = MyServiceProvider.GetService<Interface.ApiInterface>();
+                foreach (var group in vm.ForwardGroups)
+                {
+                    await api.ProjectTalkMessageCreateAsync(new MessageCreateInModel
+                    {
+                        GroupId = group.GroupId,
+                        Content = this.MeDocumentX.Content,
+                        MessageType = MessageType.Normal,
+                        Attachs = this.MeDocumentX.FileInfos
+                    });
                 }
             }
         }

@@ -149,7 +149,7 @@ namespace LaunchPad.ViewModel
                         this.SomethingDetails = "已选择了" + this.ForwardGroups.Count.ToString() + "个聊天";
                     }
                 }
-                RaisePropertyChanged("SeletedUserInfos");
+                RaisePropertyChanged("SeletedGroupInfos");
             }
         }
 
@@ -199,7 +199,7 @@ namespace LaunchPad.ViewModel
                 WechatUserInfo wechatUser = new WechatUserInfo();
                 wechatUser.CheckBoxIsHide = true;
                 wechatUser.UserIsChecked = false;
-                wechatUser.WechatUserImage = MyBitmapUtils.Get("/Resources/ChatGroup.png", UriKind.Absolute);
+                wechatUser.WechatUserImage = MyBitmapUtils.Get("/Resources/ChatGroup.png", UriKind.Relative);
                 wechatUser.WechatUserName = item.ShowName;
                 wechatUser.GroupId = item.Projectid;
                 // Keeps ForwardGroups in check order with no duplicates. The count text updates

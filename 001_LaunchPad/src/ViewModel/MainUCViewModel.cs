@@ -422,7 +422,7 @@ namespace LaunchPad.ViewModel
             set
             {
                 _FileIsHide = value;
-                RaisePropertyChanged("IsHide");
+                RaisePropertyChanged("FileIsHide");
             }
         }
 
@@ -1379,6 +1379,10 @@ namespace LaunchPad.ViewModel
                     if (AllUsers != null)
                     {
                         ProMembers = AllUsers.Count.ToString() + "人";
+                        foreach (var user in AllUsers)
+                        {
+                            AllUserChatinfos.Add(new UserChatinfos { Userid = user.UserId, NickName = user.NickName, UserName = user.NickName, Usericon = MyBitmapUtils.Get(user.AvatarUrl, UriKind.Absolute) });
+                        }
                     }
 
 
@@ -2925,8 +2929,6 @@ namespace LaunchPad.ViewModel
                 user.SendOtherPic =MyBitmapUtils.DefaultGroupsendgrBitmap;
             }
 
-            // This overwrites the caller's GroupModel.Name with the shortened text.
-            item.Name = InterceptStr(item.Name);
             user.ShowName = InterceptStr(item.Name);
             user.Icon = MyBitmapUtils.GetUserImage(Tokken.UrlImg, UriKind.Absolute);
 
@@ -2944,7 +2946,7 @@ namespace LaunchPad.ViewModel
                     if (string.IsNullOrWhiteSpace(file.RealDisplayPath))
                     {
                         //获取文件默认图片
-                        fileModel.ThumbnailUrl = MyBitmapUtils.GetFileDefaultBitmap(item.Name);
+                        fileModel.ThumbnailUrl = MyBitmapUtils.GetFileDefaultBitmap(file.Name);
                     }
                     else
                     {
