@@ -89,6 +89,22 @@ namespace LaunchPad.Tests
         }
 
         [Fact]
+        public async Task TheTagDialogListsOwnTagsWithIdsAndChecksTheGroups()
+        {
+            await SignIn("jon");
+            var civil = Api.UserTagCreate(new UserTagsModel { TagName = "土建" });
+            Api.UserTagCreate(new UserTagsModel { TagName = "电气" });
+            var groupTags = new System.ComponentModel.BindingList<TagInfos> { new TagInfos { TagName = "土建" } };
+
+            var tags = new LaunchPad.ViewModel.TagCreateViewVM(groupTags).AllTags;
+
+            Assert.Equal(new[] { "土建", "电气" }, tags.Select(t => t.TagName));
+            Assert.Equal(new[] { true, false }, tags.Select(t => t.IsChecked));
+            Assert.Equal(civil.Id.ToString(), tags[0].TagId);
+            Assert.NotSame(groupTags, tags);
+        }
+
+        [Fact]
         public async Task InviteByCodeThenJoinAndTheOwnerSeesGroupJoined()
         {
             await SignIn("kate");

@@ -1,3 +1,4 @@
+using LaunchPad.Interface;
 using LaunchPad.Service;
 using System.Drawing.Imaging;
 using System.Windows;
@@ -12,12 +13,14 @@ namespace LaunchPad.View
     public partial class ShareCode : Window
     {
         /// <summary>
-        /// Set by the caller before the copy button is pressed; the constructor never assigns it.
+        /// The group's invitation QR code, shown and copied.
         /// </summary>
         public BitmapImage bi = null;
         public ShareCode(string projectid)
         {
             InitializeComponent();
+            bi = MyServiceProvider.GetService<ApiInterface>().GetWechatShareQrcode(projectid);
+            AppletsPic.Source = bi;
         }
 
         /// <summary>

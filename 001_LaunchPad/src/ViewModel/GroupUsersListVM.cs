@@ -228,7 +228,7 @@ namespace LaunchPad.ViewModel
             }
         }
 
-        private void DeleteSignout(object parameter)
+        private async void DeleteSignout(object parameter)
         {
             try
             {
@@ -238,9 +238,7 @@ namespace LaunchPad.ViewModel
                     CloseGroup window = new CloseGroup();
                     if (window.ShowDialog() == true)
                     {
-                        // Wait() blocks the UI thread until the group is closed; a failure arrives
-                        // wrapped in an AggregateException and is swallowed below.
-                        Interface.CloseGroupAsync(UserLogined.ProjectId).Wait();
+                        await Interface.CloseGroupAsync(UserLogined.ProjectId);
                         window.Close();
                     }
                 }

@@ -119,6 +119,7 @@ namespace LaunchPad.ViewModel
                 OpenUserListCommand = new DelegateCommand(OpenUserList);
                 EditGroupInfoCommand = new DelegateCommand(EditGroupInfo);
                 SmallYuCommand = new DelegateCommand(SmallYu);
+                DwgListShowCommand = new DelegateCommand(DwgListShow);
                 
                 // Not awaited. The group list below starts loading while the connection is still
                 // being built.
@@ -352,6 +353,7 @@ namespace LaunchPad.ViewModel
             set
             {
                 _IsOwner = value;
+                Tokken.IsOwner = value;
                 RaisePropertyChanged("IsOwner");
             }
         }
@@ -1221,7 +1223,7 @@ namespace LaunchPad.ViewModel
 
         public async void GongZhongHaoTip()
         {
-            if (!ApiInterface.CurrentUser.IsSubscribe)
+            if (!CurrentLoginInfo.IsSubscribe)
             {
                 // A relative path, resolved against the process working directory.
                 string json = File.ReadAllText("GZH.json");
@@ -1246,7 +1248,7 @@ namespace LaunchPad.ViewModel
                 }
 
                 // Marked afterwards so the notice is not checked again this session.
-                ApiInterface.CurrentUser.IsSubscribe = true;
+                CurrentLoginInfo.IsSubscribe = true;
             }
         }
 
@@ -2070,7 +2072,28 @@ namespace LaunchPad.ViewModel
         }
         private void ClientShare(object parameter)
         {
+            try
+            {
+                ShareCode shareCode = new ShareCode(Model.UserLogined.ProjectId);
+                shareCode.ShowDialog();
+            }
+            catch (Exception)
+            {
+            }
+        }
 
+        private void DwgListShow(object parameter)
+        {
+            try
+            {
+                Drawinglist drawinglist = new Drawinglist();
+                drawinglist.Owner = MainWindow;
+                drawinglist.DataContext = new DrawinglistVM();
+                drawinglist.ShowDialog();
+            }
+            catch (Exception)
+            {
+            }
         }
         private void AppletsShare(object parameter)
         {
@@ -2155,7 +2178,7 @@ namespace LaunchPad.ViewModel
             }
         }
 
-        private void CreateTag(object parameter)
+        private async void CreateTag(object parameter)
         {
             try
             {
@@ -2173,6 +2196,7 @@ namespace LaunchPad.ViewModel
                             AllTags.Add(item);
                         }
                     }
+                    await Interface.UpdateGroup(new GroupUpdateInModel { Id = Model.UserLogined.ProjectId, Tags = AllTags.Select(c => c.TagName).ToList() });
                 }
             }
             catch (Exception)
@@ -2202,9 +2226,6 @@ namespace LaunchPad.ViewModel
             try
             {
                 ProblemView cp = new ProblemView("编辑讨论", false);
-                ProblemViewVM problemViewVM = new ProblemViewVM(false);
-                problemViewVM.MainWindow = cp;
-                cp.DataContext = problemViewVM;
                 this.problemViewVM = cp.problemViewVM;
                 cp.ShowDialog();
             }

@@ -1,17 +1,29 @@
 using LaunchPad.Command;
+using LaunchPad.Interface;
 using LaunchPad.Model;
+using LaunchPad.Service;
 using System.ComponentModel;
+using System.Linq;
 
 namespace LaunchPad.ViewModel
 {
     /// <summary>
-    /// 标签窗口的视图模型
+    /// 标签窗口的视图模型：列出用户自己的标签，当前讨论已有的标签为选中
     /// </summary>
     public class TagCreateViewVM : NotificationObject
     {
         public TagCreateViewVM(BindingList<TagInfos> allTags)
         {
-            AllTags = allTags;
+            AllTags = new BindingList<TagInfos>();
+            foreach (var tag in MyServiceProvider.GetService<ApiInterface>().GetMyTags())
+            {
+                AllTags.Add(new TagInfos
+                {
+                    TagId = tag.Id.ToString(),
+                    TagName = tag.TagName,
+                    IsChecked = allTags.Any(c => c.TagName == tag.TagName)
+                });
+            }
         }
 
         /// <summary>
