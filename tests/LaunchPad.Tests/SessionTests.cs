@@ -1,5 +1,7 @@
+using LaunchPad.DataModel;
 using LaunchPad.Interface;
 using LaunchPad.Model;
+using LaunchPad.Service;
 using System.Threading.Tasks;
 using Xunit;
 using static LaunchPad.Tests.ServerFixture;
@@ -32,6 +34,22 @@ namespace LaunchPad.Tests
             Assert.StartsWith("Bearer ", Tokken.Mytokken);
             Assert.NotEqual(old, Tokken.Mytokken);
             Assert.Equal(user.UserId, (await Api.GetCurrentUser()).UserId);
+        }
+
+        [Fact]
+        public async Task LiveEventsStillArriveAfterTheTimersRefresh()
+        {
+            await SignIn("cal");
+            var group = await Api.CreateNewGroup(new GroupCreateInModel { Name = "刷新测试" });
+            await SocketService.BuildConnection();
+            var created = new TaskCompletionSource<MessageModel>();
+            SocketService.OnMessageCreated(m => { if (m.GroupId == group.Id) created.TrySetResult(m); });
+
+            await Api.RefreshToken();
+            await SocketService.BuildConnection();
+            await Api.ProjectTalkMessageCreateAsync(new MessageCreateInModel { GroupId = group.Id, Content = "刷新后" });
+
+            Assert.Equal("刷新后", (await Within(created.Task)).Content);
         }
     }
 }

@@ -28,12 +28,13 @@ namespace LaunchPad.Service
         /// </summary>
         public static async Task<HubConnection> BuildConnection()
         {
-            // Stops the old connection before replacing it, so only one connection receives hub
-            // events. Handlers stay on the old object, so the On* methods must be called again
-            // after each build.
+            // A connection built before is stopped and started again, so the handlers registered
+            // on it stay and the new token is read on the reconnect.
             if (hubConnection != null)
             {
                 await hubConnection.StopAsync();
+                await hubConnection.StartAsync();
+                return hubConnection;
             }           
             hubConnection = new HubConnectionBuilder().WithUrl(connectUrl, options =>
             {

@@ -152,6 +152,7 @@ namespace LaunchPad.View
                     // Stored with the "Bearer " prefix, ready for an Authorization header.
                     Tokken.Mytokken = "Bearer " + loginxinxi.TokenData.accessToken;
                     Tokken.UrlImg = loginxinxi.User.AvatarUrl;
+                    Tokken.LoginUserName = loginxinxi.User.NickName;
                     UserLogined.UserID = loginxinxi.User.UserId;
 
                     UserLogined.IsXiaoYu = loginxinxi.User.IsXiaoYu;

@@ -46,6 +46,7 @@ namespace LaunchPad.View
             emojiListVM.Close = Emoji_Close;
             emojiList.DataContext = emojiListVM;
             moreTools.Close += MoreTools_Close;
+            Closed += (sender, e) => Application.Current.Shutdown();
         }
 
         #region 消息列表

@@ -156,7 +156,7 @@ namespace LocalUpdater.ViewModel
         }
 
         //取得新版本的信息
-        public GetAppVersionUpgradeDto GetNewVersion()
+        public static GetAppVersionUpgradeDto GetNewVersion()
         {
             try
             {
