@@ -1,6 +1,5 @@
 using LaunchPad.View;
 using LocalUpdater.Model;
-using LocalUpdater.Utils;
 using LocalUpdater.ViewModel;
 using System;
 using System.Diagnostics;
@@ -37,9 +36,9 @@ namespace LaunchPad
                     return;
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                LogUtils.ErrorLogTxt(ex);
+                // 无法检查更新时照常登录
             }
 
             LoginUC login = new LoginUC();
