@@ -1,8 +1,9 @@
 // Stand-in for the CefSharp.Wpf package (namespace CefSharp.Wpf), which the package registry does
 // not serve. ChromiumWebBrowser renders no page: it shows its address as grey text. Setting Address
-// (once the control is loaded) fetches the page over HTTP(S) and then raises FrameLoadEnd, so code
-// that scrapes the page source still works for server-rendered pages; JavaScript, navigation by
-// the page, input and printing do not exist here.
+// (once the control is loaded) fetches the page over HTTP(S), following HTTP redirects, and then
+// raises FrameLoadEnd with the address it ended on, so code that scrapes the page source or reads a
+// redirect's address still works; JavaScript, navigation by script, input and printing do not exist
+// here.
 using System;
 using System.Threading.Tasks;
 using System.Windows;
@@ -57,7 +58,8 @@ namespace CefSharp.Wpf
 
         /// <summary>
         /// Raised on a thread-pool thread when the page at <see cref="Address"/> has been fetched
-        /// (at once for an address that is not HTTP(S)), whether or not the fetch succeeded.
+        /// (at once for an address that is not HTTP(S)), whether or not the fetch succeeded, with the
+        /// address its redirects ended on.
         /// </summary>
         public event EventHandler<FrameLoadEndEventArgs> FrameLoadEnd;
 
@@ -94,7 +96,7 @@ namespace CefSharp.Wpf
             var frame = new PageFrame(address);
             _mainFrame = frame;
             frame.GetSourceAsync().ContinueWith(
-                _ => FrameLoadEnd?.Invoke(this, new FrameLoadEndEventArgs(address)), TaskScheduler.Default);
+                _ => FrameLoadEnd?.Invoke(this, new FrameLoadEndEventArgs(frame.LoadedUrl)), TaskScheduler.Default);
         }
     }
 }

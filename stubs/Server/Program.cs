@@ -3,7 +3,7 @@
 // the HTTP API the client and its updater use: sign-in (/identity), groups, messages, tags,
 // invitations and app versions (/main), uploads and downloads (/file), the older un-prefixed /api
 // calls, and the SignalR chat hub. Rules and state live in Store.cs, JSON shapes in Models.cs.
-// Start: dotnet stubs/Server/bin/Debug/net10.0/Server.dll --urls http://127.0.0.1:PORT [--NewestVersion 1.0.1] [--PackageFolder DIR]
+// Start: dotnet stubs/Server/bin/Debug/net10.0/Server.dll --urls http://127.0.0.1:PORT [--NewestVersion 1.0.1] [--PackageFolder DIR] [--WechatUser NAME]
 using System.IO.Compression;
 using System.Net;
 using System.Text;
@@ -23,6 +23,7 @@ var builder = WebApplication.CreateBuilder(args);
 var urls = (builder.Configuration["urls"] ?? "http://127.0.0.1:5000").Split(';', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
 var newest = builder.Configuration["NewestVersion"] ?? "1.0.0";
 var packageFolder = builder.Configuration["PackageFolder"];
+var wechatUser = builder.Configuration["WechatUser"] ?? "王工";
 if (urls.Any(u => !Uri.TryCreate(u, UriKind.Absolute, out var uri) || uri.Host != "127.0.0.1") || !Version.TryParse(newest, out var newestVersion)
     || (!string.IsNullOrEmpty(packageFolder) && !Directory.Exists(packageFolder)))
 {
@@ -70,6 +71,11 @@ app.Use(async (c, next) =>
 
 // Note: async handlers taking only HttpContext state their return type; otherwise they bind as a
 // RequestDelegate and answer an empty 200.
+
+// ---- WeChat QR page stand-in: sends the browser straight back to redirect_uri as WechatUser ----
+app.MapGet("/connect/qrconnect", (string? redirect_uri, string? state) => string.IsNullOrEmpty(redirect_uri)
+    ? throw new ApiException(400, "缺少 redirect_uri")
+    : Results.Redirect($"{redirect_uri}?code={Uri.EscapeDataString(wechatUser)}&state={Uri.EscapeDataString(state ?? "")}"));
 
 // ---- identity: sign-in stand-in (the code names the user), token refresh, the caller ----
 app.MapPut("/identity/api/Login/WeChatOpenPlatform", (HttpRequest r, string? code) =>
@@ -171,7 +177,7 @@ static string BaseUrl(HttpRequest r) => $"{r.Scheme}://{r.Host}{r.PathBase}";
 
 // Paths served without a token.
 static bool IsAnonymous(string path) =>
-    path.StartsWith("/identity/api/Login/WeChatOpenPlatform", Ic) || path.StartsWith("/main/api/AppVersions/", Ic)
+    path.StartsWith("/identity/api/Login/WeChatOpenPlatform", Ic) || path.Equals("/connect/qrconnect", Ic) || path.StartsWith("/main/api/AppVersions/", Ic)
     || path.TrimEnd('/').Equals("/file/upload", Ic) || path.StartsWith("/file/download/", Ic) || path.StartsWith("/file/avatar/", Ic);
 
 // Versions compared with missing parts as 0, so "1.0" equals "1.0.0".

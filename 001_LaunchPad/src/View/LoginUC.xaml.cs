@@ -23,8 +23,12 @@ namespace LaunchPad.View
     public partial class LoginUC : Window
     {
         private Timer myTimer = new Timer();
-        public const string GetWeiXinCodeAddress =
-          "https://open.weixin.qq.com/connect/qrconnect" +
+        /// <summary>
+        /// 微信开放平台地址，取自 appSettings 的 WechatUrl
+        /// </summary>
+        public static readonly string WechatUrl = System.Configuration.ConfigurationManager.AppSettings["WechatUrl"];
+        public static readonly string GetWeiXinCodeAddress =
+          WechatUrl + "/connect/qrconnect" +
           "?appid=YOUR_WECHAT_APPID" +
           "&scope=snsapi_userinfo,snsapi_login" +
           "&redirect_uri=https://api.launchpad.example/api/users/WechatLogin" +
@@ -113,7 +117,7 @@ namespace LaunchPad.View
                         {
                             src = m.Groups[2].Value + "\n";
                         }
-                        src = "https://open.weixin.qq.com" + src;
+                        src = WechatUrl + src;
                         this.Dispatcher.Invoke(() =>
                         {
                             wenpic.Source = new BitmapImage(new Uri(src));
