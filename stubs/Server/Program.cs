@@ -1,8 +1,8 @@
 // In-memory stand-in for the LaunchPad chat backend, which cannot be had here.
 // This file starts the server on 127.0.0.1 only, checks the caller's token on every call, and maps
 // the HTTP API the client and its updater use: sign-in (/identity), groups, messages, tags,
-// invitations and app versions (/main), uploads and downloads (/file), the older un-prefixed /api
-// calls, and the SignalR chat hub. Rules and state live in Store.cs, JSON shapes in Models.cs.
+// invitations and app versions (/main), uploads, downloads and thumbnails (/file), the viewer pages
+// (/web), the WeChat QR page stand-in, the older un-prefixed /api calls, and the SignalR chat hub. Rules and state live in Store.cs, JSON shapes in Models.cs.
 // Start: dotnet stubs/Server/bin/Debug/net10.0/Server.dll --urls http://127.0.0.1:PORT [--NewestVersion 1.0.1] [--PackageFolder DIR] [--WechatUser NAME]
 using System.IO.Compression;
 using System.Net;
@@ -143,8 +143,28 @@ app.MapGet("/file/download/{**key}", (string key) => store.File(key) is { } f
     ? Results.File(f.Bytes, contentTypes.TryGetContentType(f.Name, out var type) ? type : "application/octet-stream", enableRangeProcessing: true)
     : throw new ApiException(404, "文件不存在"));
 app.MapGet("/file/avatar/{name}", (string name) => Results.File(QrPng(name, AvatarColour(name)), "image/png"));
+app.MapGet("/file/thumbnail/{name}", (string name) => Results.File(QrPng(name, [128, 128, 128, 255]), "image/png"));
 app.MapGet("/file/api/file/bimface-view-token/{id}", (string id) => Results.Text($"stub-view-token-{store.Attach(id).Id}", "text/plain"));
 app.MapGet("/file/api/file/{fileId}", (string fileId) => store.Attach(fileId));
+
+// ---- viewer pages, plain HTML (the browser sends no Authorization header) ----
+// The PDF page checks the token in its query, links the document and holds, in selectPdfInfo, the JSON list of
+// selected viewpoints that OfficeView forwards: here the document itself, as no script picks pages.
+app.MapGet("/web/pdf/pdfviewer", (HttpRequest r, string? token, string? documentId) =>
+{
+    if (store.UserIdOf(token) is null) throw new ApiException(401, "未登录或登录已过期");
+    var doc = store.Attach(documentId ?? "");
+    return Page(doc.Name, store.AccessUrl(doc.OriginObjectKey, BaseUrl(r)),
+        $"<div id=\"selectPdfInfo\" hidden=\"\">{JsonSerializer.Serialize(new[] { doc }, json)}</div>");
+});
+// The BIM page checks the view token that bimface-view-token gave and names the drawing.
+app.MapGet("/web/Viewers/Bimfaceviewer", (HttpRequest r, string? viewToken) =>
+{
+    const string prefix = "stub-view-token-";
+    if (viewToken is null || !viewToken.StartsWith(prefix)) throw new ApiException(401, "viewToken 无效");
+    var drawing = store.Attach(viewToken[prefix.Length..]);
+    return Page(drawing.Name, store.AccessUrl(drawing.OriginObjectKey, BaseUrl(r)), "");
+});
 
 // ---- older un-prefixed calls still used by NewPostGet ----
 app.MapPost("/api/Files/UploadFile", async (HttpContext c, string? groupId) =>
@@ -178,7 +198,8 @@ static string BaseUrl(HttpRequest r) => $"{r.Scheme}://{r.Host}{r.PathBase}";
 // Paths served without a token.
 static bool IsAnonymous(string path) =>
     path.StartsWith("/identity/api/Login/WeChatOpenPlatform", Ic) || path.Equals("/connect/qrconnect", Ic) || path.StartsWith("/main/api/AppVersions/", Ic)
-    || path.TrimEnd('/').Equals("/file/upload", Ic) || path.StartsWith("/file/download/", Ic) || path.StartsWith("/file/avatar/", Ic);
+    || path.TrimEnd('/').Equals("/file/upload", Ic) || path.StartsWith("/file/download/", Ic) || path.StartsWith("/file/avatar/", Ic)
+    || path.StartsWith("/file/thumbnail/", Ic) || path.StartsWith("/web/", Ic);
 
 // Versions compared with missing parts as 0, so "1.0" equals "1.0.0".
 static Version Normal(Version v) => new(v.Major, v.Minor, Math.Max(0, v.Build), Math.Max(0, v.Revision));
@@ -190,6 +211,11 @@ async Task<T> Body<T>(HttpRequest r)
     try { return JsonSerializer.Deserialize<T>(string.IsNullOrWhiteSpace(text) ? "{}" : text, json) ?? throw new JsonException(); }
     catch (JsonException) { throw new ApiException(400, "请求内容不是有效的 JSON"); }
 }
+
+// A viewer page naming the file, with a link to it and any extra markup.
+static IResult Page(string? name, string url, string extra) => Results.Content(
+    $"<!DOCTYPE html><html><head><meta charset=\"utf-8\"><title>{WebUtility.HtmlEncode(name)}</title></head><body>"
+    + $"<p><a href=\"{WebUtility.HtmlEncode(url)}\">{WebUtility.HtmlEncode(name)}</a></p>{extra}</body></html>", "text/html", Encoding.UTF8);
 
 // Reads an uploaded part fully into memory.
 static async Task<byte[]> ReadAll(IFormFile file)

@@ -415,11 +415,14 @@ public sealed class Store
         return msg;
     }
 
-    // A kept attachment from a client attach: new id, type from the extension, this server's URL when the object is kept here.
+    // A kept attachment from a client attach: new id, type from the extension, this server's URL when the object is kept here
+// (for documents and drawings, the placeholder thumbnail's).
     private GroupAttachModel NewAttach(GroupAttachModel a, string baseUrl)
     {
         var name = a.Name ?? Path.GetFileName(a.OriginObjectKey) ?? "";
         var url = a.OriginObjectKey is { } key && _files.ContainsKey(key) ? DownloadUrl(key, baseUrl) : null;
+        // Documents and drawings show a placeholder PNG thumbnail, as no pages are rendered here.
+        if (TypeOf(name) is FileType.Doc or FileType.Bim) url = $"{baseUrl}/file/thumbnail/{Path.GetExtension(name).TrimStart('.').ToLowerInvariant()}.png";
         var attach = a with
         {
             Id = Guid.NewGuid().ToString(), Name = name, Type = TypeOf(name), Status = FileStatus.TransformSuccess,

@@ -26,7 +26,8 @@ namespace LaunchPad.Utilities
         #endregion
 
         /// <summary>
-        /// 加载图片：Relative 为程序资源（如 /Resources/Drawing.png），Absolute 为网络地址或本地路径；地址为空时返回 null
+        /// 加载图片：Relative 为程序资源（如 /Resources/Drawing.png），Absolute 为网络地址或本地路径；地址为空或加载失败时返回 null。
+        /// 图片加载解码后冻结，可在任意线程使用
         /// </summary>
         public static BitmapImage Get(string url, UriKind kind)
         {
@@ -34,15 +35,18 @@ namespace LaunchPad.Utilities
             {
                 return null;
             }
+            if (kind != UriKind.Relative)
+            {
+                return Task.Run(() => DownloadAsync(url)).Result;
+            }
             try
             {
-                Uri uri = kind == UriKind.Relative
-                    ? new Uri("pack://application:,,,/LaunchPad;component" + url, UriKind.Absolute)
-                    : new Uri(url, UriKind.Absolute);
                 BitmapImage image = new BitmapImage();
                 image.BeginInit();
-                image.UriSource = uri;
+                image.CacheOption = BitmapCacheOption.OnLoad;
+                image.UriSource = new Uri("pack://application:,,,/LaunchPad;component" + url, UriKind.Absolute);
                 image.EndInit();
+                image.Freeze();
                 return image;
             }
             catch (Exception)
