@@ -6,6 +6,7 @@ using System.Globalization;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json;
+using System.Text.RegularExpressions;
 using System.Threading.Channels;
 using Microsoft.AspNetCore.SignalR;
 
@@ -228,7 +229,7 @@ public sealed class Store
         {
             var before = long.TryParse(nextMessageId, out var n) && n > 0 ? n : long.MaxValue;
             var older = MemberGroup(uid, groupId).Messages.Where(m => long.Parse(m.Id) < before).ToList();
-            return [.. older.Skip(older.Count - Math.Min(pageSize, older.Count)).Select(m => m with { })];
+            return [.. older.Skip(older.Count - Math.Min(pageSize, older.Count)).Select(Shown)];
         }
     }
 
@@ -251,9 +252,9 @@ public sealed class Store
             {
                 replied.ReplyCount++;
                 (msg.ToReplyMessageId, msg.ReplyMessage) = (replied.Id, replied with { ReplyMessage = null });
-                Emit(g, "MessageUpdated", replied with { });
+                Emit(g, "MessageUpdated", Shown(replied));
             }
-            return Emit(g, "MessageCreated", msg with { });
+            return Emit(g, "MessageCreated", Shown(msg));
         }
     }
 
@@ -265,7 +266,7 @@ public sealed class Store
             var (g, msg) = OwnMessage(uid, id);
             msg.Content = m.Content ?? msg.Content;
             msg.MessageType = m.MessageType ?? msg.MessageType;
-            return Emit(g, "MessageUpdated", msg with { });
+            return Emit(g, "MessageUpdated", Shown(msg));
         }
     }
 
@@ -277,11 +278,11 @@ public sealed class Store
             var (g, msg) = OwnMessage(uid, id);
             g.Messages.Remove(msg);
             _messages.Remove(msg.Id);
-            var revoked = Emit(g, "MessageRevoked", msg with { });
+            var revoked = Emit(g, "MessageRevoked", Shown(msg));
             if (msg.ToReplyMessageId is { } rid && _messages.TryGetValue(rid, out var replied) && replied.ReplyCount > 0)
             {
                 replied.ReplyCount--;
-                Emit(g, "MessageUpdated", replied with { });
+                Emit(g, "MessageUpdated", Shown(replied));
             }
             return revoked;
         }
@@ -401,6 +402,13 @@ public sealed class Store
         AddMessage(g, _users[XiaoYuId], welcome, [], MessageType.Normal, null);
         return g;
     }
+
+    // A copy of a message as it is served: each ${userId} of a known user in its content (and its reply's) reads as the nickname.
+    private MessageModel Shown(MessageModel m) => m with
+    {
+        Content = m.Content is null ? null : Regex.Replace(m.Content, @"\$\{([^}]*)\}", id => _users.TryGetValue(id.Groups[1].Value, out var u) ? u.NickName : id.Value),
+        ReplyMessage = m.ReplyMessage is { } r ? Shown(r) : null,
+    };
 
     // Appends a message with the next numeric id and marks the group changed.
     private MessageModel AddMessage(Group g, UserDataModel author, string? content, List<GroupAttachModel> files, MessageType type, string? tempId)

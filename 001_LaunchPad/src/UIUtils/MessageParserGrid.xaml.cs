@@ -404,8 +404,8 @@ namespace LaunchPad.UIUtils
                     return;
                 }
 
-                // The placeholder is replaced before the length checks, so parity and emoji
-                // windows are computed on the displayed text.
+                // The placeholder is replaced before the length checks, so the emoji windows are
+                // computed on the displayed text.
                 str = str.Replace("@${all}", "@全体成员");
 
                 // A one-character string has no two-character window to test, so it is added as
@@ -418,17 +418,11 @@ namespace LaunchPad.UIUtils
                 }
 
                 var tempstring = new System.Collections.Generic.List<char>();
-                var issingle = false;
-                // Even length marks the tail as handled from the start; only odd-length input
-                // reaches the tail append below.
-                if (str.Length % 2 == 0)
-                {
-                    issingle = true;
-                }
 
                 // Each step tests a two-character window; when emjUtils returns an image for it,
                 // the second character is consumed too, so an emoji pair never contributes text.
-                for (var index = 0; index < str.Length - 1; index++)
+                var index = 0;
+                for (; index < str.Length - 1; index++)
                 {
                     var pair = str.Substring(index, 2);
                     // emjUtils is static and only assigned in the constructor, so at least one
@@ -472,24 +466,15 @@ namespace LaunchPad.UIUtils
                     }
                     else
                     {
-                        issingle = true;
                         tempstring.Add(str[index]);
-                        // At the last window the trailing character is added as well, because no
-                        // window ever starts on it.
-                        if (index == str.Length - 2)
-                        {
-                            tempstring.Add(str[str.Length - 1]);
-                        }
                     }
                 }
 
-                // issingle stays false only when the string has odd length and no character took
-                // the plain-text branch; the loop never reached the final character then, so it is
-                // added here. E.g. an emoji pair plus one letter (length 3): the pair moves index
-                // to 2, the loop stops, and the letter is appended here.
-                if (!issingle)
+                // No window starts on the last character, so when the loop stops on it, it is
+                // added here: "好的👍!" keeps its "!", and "ab" keeps its "b".
+                if (index == str.Length - 1)
                 {
-                    tempstring.Add(str[str.Length - 1]);
+                    tempstring.Add(str[index]);
                 }
 
                 if (tempstring.Count != 0)
