@@ -2,7 +2,8 @@
 // This file starts the server on 127.0.0.1 only, checks the caller's token on every call, and maps
 // the HTTP API the client and its updater use: sign-in (/identity), groups, messages, tags,
 // invitations and app versions (/main), uploads, downloads and thumbnails (/file), the viewer pages
-// (/web), the WeChat QR page stand-in, the older un-prefixed /api calls, and the SignalR chat hub. Rules and state live in Store.cs, JSON shapes in Models.cs.
+// (/web), the WeChat QR page stand-in, the older un-prefixed /api calls, and the SignalR chat hub.
+// Rules and state live in Store.cs, JSON shapes in Models.cs.
 // Start: dotnet stubs/Server/bin/Debug/net10.0/Server.dll --urls http://127.0.0.1:PORT [--NewestVersion 1.0.1] [--PackageFolder DIR] [--WechatUser NAME]
 using System.IO.Compression;
 using System.Net;
@@ -17,6 +18,8 @@ using Microsoft.Extensions.Options;
 using QRCoder;
 
 const StringComparison Ic = StringComparison.OrdinalIgnoreCase;
+// A drawing's view token is this prefix and its attachment id.
+const string ViewTokenPrefix = "stub-view-token-";
 var builder = WebApplication.CreateBuilder(args);
 
 // Listen on 127.0.0.1 only: any other address named in --urls stops the start.
@@ -144,7 +147,7 @@ app.MapGet("/file/download/{**key}", (string key) => store.File(key) is { } f
     : throw new ApiException(404, "文件不存在"));
 app.MapGet("/file/avatar/{name}", (string name) => Results.File(QrPng(name, AvatarColour(name)), "image/png"));
 app.MapGet("/file/thumbnail/{name}", (string name) => Results.File(QrPng(name, [128, 128, 128, 255]), "image/png"));
-app.MapGet("/file/api/file/bimface-view-token/{id}", (string id) => Results.Text($"stub-view-token-{store.Attach(id).Id}", "text/plain"));
+app.MapGet("/file/api/file/bimface-view-token/{id}", (string id) => Results.Text(ViewTokenPrefix + store.Attach(id).Id, "text/plain"));
 app.MapGet("/file/api/file/{fileId}", (string fileId) => store.Attach(fileId));
 
 // ---- viewer pages, plain HTML (the browser sends no Authorization header) ----
@@ -160,9 +163,8 @@ app.MapGet("/web/pdf/pdfviewer", (HttpRequest r, string? token, string? document
 // The BIM page checks the view token that bimface-view-token gave and names the drawing.
 app.MapGet("/web/Viewers/Bimfaceviewer", (HttpRequest r, string? viewToken) =>
 {
-    const string prefix = "stub-view-token-";
-    if (viewToken is null || !viewToken.StartsWith(prefix)) throw new ApiException(401, "viewToken 无效");
-    var drawing = store.Attach(viewToken[prefix.Length..]);
+    if (viewToken is null || !viewToken.StartsWith(ViewTokenPrefix)) throw new ApiException(401, "viewToken 无效");
+    var drawing = store.Attach(viewToken[ViewTokenPrefix.Length..]);
     return Page(drawing.Name, store.AccessUrl(drawing.OriginObjectKey, BaseUrl(r)), "");
 });
 

@@ -423,17 +423,17 @@ public sealed class Store
         return msg;
     }
 
-    // A kept attachment from a client attach: new id, type from the extension, this server's URL when the object is kept here
-// (for documents and drawings, the placeholder thumbnail's).
+    // A kept attachment from a client attach: new id, type from the extension, this server's URL when the object is kept here.
+    // Documents and drawings show a placeholder PNG thumbnail instead, as no pages are rendered here.
     private GroupAttachModel NewAttach(GroupAttachModel a, string baseUrl)
     {
         var name = a.Name ?? Path.GetFileName(a.OriginObjectKey) ?? "";
-        var url = a.OriginObjectKey is { } key && _files.ContainsKey(key) ? DownloadUrl(key, baseUrl) : null;
-        // Documents and drawings show a placeholder PNG thumbnail, as no pages are rendered here.
-        if (TypeOf(name) is FileType.Doc or FileType.Bim) url = $"{baseUrl}/file/thumbnail/{Path.GetExtension(name).TrimStart('.').ToLowerInvariant()}.png";
+        var type = TypeOf(name);
+        var url = type is FileType.Doc or FileType.Bim ? $"{baseUrl}/file/thumbnail/{Path.GetExtension(name).TrimStart('.').ToLowerInvariant()}.png"
+            : a.OriginObjectKey is { } key && _files.ContainsKey(key) ? DownloadUrl(key, baseUrl) : null;
         var attach = a with
         {
-            Id = Guid.NewGuid().ToString(), Name = name, Type = TypeOf(name), Status = FileStatus.TransformSuccess,
+            Id = Guid.NewGuid().ToString(), Name = name, Type = type, Status = FileStatus.TransformSuccess,
             RealDisplayPath = url ?? a.RealDisplayPath, Thumbnails = url ?? a.Thumbnails,
             TransformResultObjectKey = a.TransformResultObjectKey ?? a.OriginObjectKey,
         };
