@@ -2,6 +2,10 @@ using LaunchPad.DataModel;
 using LaunchPad.Interface;
 using LaunchPad.Model;
 using LaunchPad.Service;
+using LocalUpdater.Model;
+using LocalUpdater.Utils;
+using System;
+using System.IO;
 using System.Threading.Tasks;
 using Xunit;
 using static LaunchPad.Tests.ServerFixture;
@@ -50,6 +54,23 @@ namespace LaunchPad.Tests
             await Api.ProjectTalkMessageCreateAsync(new MessageCreateInModel { GroupId = group.Id, Content = "刷新后" });
 
             Assert.Equal("刷新后", (await Within(created.Task)).Content);
+        }
+
+        [Fact]
+        public void AnErrorIsLoggedBeforeTheLogFolderExists()
+        {
+            string dataAddress = GlobalVariable.dataAddress;
+            GlobalVariable.dataAddress = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
+            try
+            {
+                LogUtils.ErrorLogTxt(new InvalidOperationException("二维码加载失败"));
+
+                Assert.Contains("二维码加载失败", File.ReadAllText(GlobalVariable.dataAddress + "ErrorLog.txt"));
+            }
+            finally
+            {
+                GlobalVariable.dataAddress = dataAddress;
+            }
         }
     }
 }

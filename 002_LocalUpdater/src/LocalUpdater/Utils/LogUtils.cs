@@ -24,9 +24,10 @@ namespace LocalUpdater.Utils
             str.AppendFormat(" 异常堆栈信息： {0} \r\n", ex.StackTrace);//获取异常堆栈的跟踪
             str.AppendFormat(" 异常消息： {0} \r\n", ex.Message);//获取描述当前异常的消息   
             str.Append("***************************************");
-            //如果日志文件已经存在则直接写入，否则创建文件再写入 
+            //如果日志文件已经存在则直接写入，否则创建文件夹和文件再写入 
             try
             {
+                Directory.CreateDirectory(GlobalVariable.dataAddress);
                 if (File.Exists(filename))
                 {
                     using (var mywriter = File.AppendText(filename))
@@ -44,7 +45,7 @@ namespace LocalUpdater.Utils
             }
             catch (Exception e)
             {
-                Console.ReadKey();
+                //写日志失败时不再抛出，以免记录异常时程序崩溃
             }
         }
     }

@@ -204,6 +204,15 @@ namespace LocalUpdater.ViewModel
                 //获取新版本的信息
                 GetAppVersionUpgradeDto newversion = GetNewVersion();
 
+                //服务器没有提供新版本时，提示已是最新版本并显示打开按钮
+                if (newversion == null)
+                {
+                    UpdateProcess = "当前已是最新版本";
+                    ProcessbarVisibility = Visibility.Hidden;
+                    ButtonVisibility = Visibility.Visible;
+                    return;
+                }
+
                 #region 定义url下载位置，zip包位置，文件解压位置
 
                 //获取exe文件路径
@@ -265,17 +274,18 @@ namespace LocalUpdater.ViewModel
                 {
                     try
                     {
-                        Stream stream = (WebRequest.Create(newversion.AutoUpgradeUrl) as HttpWebRequest).GetResponse().GetResponseStream();
-                        Stream FileStream = new FileStream(mydocpath, FileMode.Create);
-                        byte[] byteArry = new byte[1024];
-                        int contentSize = stream.Read(byteArry, 0, byteArry.Length);
-                        while (contentSize > 0)
+                        using (WebResponse response = (WebRequest.Create(newversion.AutoUpgradeUrl) as HttpWebRequest).GetResponse())
+                        using (Stream stream = response.GetResponseStream())
+                        using (Stream FileStream = new FileStream(mydocpath, FileMode.Create))
                         {
-                            FileStream.Write(byteArry, 0, contentSize);
-                            contentSize = stream.Read(byteArry, 0, byteArry.Length);
+                            byte[] byteArry = new byte[1024];
+                            int contentSize = stream.Read(byteArry, 0, byteArry.Length);
+                            while (contentSize > 0)
+                            {
+                                FileStream.Write(byteArry, 0, contentSize);
+                                contentSize = stream.Read(byteArry, 0, byteArry.Length);
+                            }
                         }
-                        FileStream.Close();
-                        stream.Close();
                         return true;
                     }
                     catch (Exception ex)
@@ -285,6 +295,9 @@ namespace LocalUpdater.ViewModel
                         return false;
                     }
                 });
+
+                //下载结束（成功或失败）后停止进度条计时器
+                dt.Stop();
 
                 //是否下载成功
                 if (isLoadSuccess)
@@ -372,7 +385,8 @@ namespace LocalUpdater.ViewModel
             }
             catch (Exception ex)
             {
-                throw ex;
+                UpdateProcess = "下载新版本失败，请重试";
+                MessageBox.Show(ex.ToString());
             }
         }
 
