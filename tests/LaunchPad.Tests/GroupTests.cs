@@ -1,9 +1,12 @@
 using LaunchPad.DataModel;
+using LaunchPad.Interface;
 using LaunchPad.Model;
 using LaunchPad.Service;
 using LaunchPad.Utilities;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net.Http;
+using System.Threading;
 using System.Threading.Tasks;
 using Xunit;
 using static LaunchPad.Tests.ServerFixture;
@@ -56,6 +59,26 @@ namespace LaunchPad.Tests
             Assert.Contains(newest, m => m.Content == "第20条");
             Assert.Equal(5, older.Count);
             Assert.All(older, m => Assert.True(long.Parse(m.Id) < long.Parse(top)));
+        }
+
+        /// <summary>
+        /// Hands out clients whose every request fails as it does when the network is down.
+        /// </summary>
+        private sealed class OfflineClients : HttpMessageHandler, IHttpClientFactory
+        {
+            public HttpClient CreateClient(string name) => new HttpClient(this, false);
+
+            protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+                => Task.FromException<HttpResponseMessage>(new HttpRequestException("网络不可用"));
+        }
+
+        [Fact]
+        public async Task OpeningAGroupWithoutTheNetworkGivesAnEmptyGroup()
+        {
+            await SignIn("ivy");
+            var offline = new ApiInterface(new OfflineClients());
+
+            Assert.Null(offline.GetProjectTalk("1").Id);
         }
 
         [Fact]

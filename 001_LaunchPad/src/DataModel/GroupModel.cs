@@ -69,10 +69,11 @@ namespace LaunchPad.DataModel
     }
 
     /// <summary>
-    /// 关闭讨论的返回
+    /// 关闭讨论的返回，Id 为讨论组 Id
     /// </summary>
     public class GroupCloseModel
     {
+        public string Id { get; set; }
         public ErrorModel ErrorMessage { get; set; }
     }
 

@@ -197,18 +197,12 @@ namespace LaunchPad.Interface
             {
                 // Ids become repeated query parameters: ["a","b","c"] gives "?ids=a&ids=b&ids=c".
                 // An empty list throws ArgumentOutOfRangeException here, which the WebException
-                // handler does not catch.
+                // handler does not catch. The caller's list is left as it was.
                 var tempuserurl = AccountURL + "/api/Users?ids=" + userids[0];
 
-                if (userids.Count > 1)
+                for (int i = 1; i < userids.Count; i++)
                 {
-                    // This removes the first id from the caller's own list, so a list of three ids
-                    // holds two after the call.
-                    userids.RemoveAt(0);
-                    foreach (var id in userids)
-                    {
-                        tempuserurl = tempuserurl + "&ids=" + id;
-                    }
+                    tempuserurl = tempuserurl + "&ids=" + userids[i];
                 }
 
                 HttpWebRequest myRequest = (HttpWebRequest)WebRequest.Create(tempuserurl);
@@ -406,12 +400,11 @@ namespace LaunchPad.Interface
 
                 return createmodel;
             }
-            catch (WebException ex)
+            catch (Exception ex)
             {
                 
             }
-            // This line is reached only after a WebException. HttpClient failures surface as other
-            // exception types and reach the caller.
+            // This line is reached only after a failed request.
             return null;
         }
 
@@ -428,8 +421,8 @@ namespace LaunchPad.Interface
                     temp += "?id=" + projectid;
                 }
 
-                // This blocks on .Result. Failures arrive wrapped in AggregateException, which the
-                // WebException handler does not catch.
+                // This blocks on .Result. Failures arrive wrapped in AggregateException and leave
+                // the empty GroupModel.
                 var result = _client.GetAsync(temp).Result;
                 // Any status other than 200 leaves the empty GroupModel.
                 if (result.StatusCode == HttpStatusCode.OK)
@@ -437,7 +430,7 @@ namespace LaunchPad.Interface
                     pro = JsonConvert.DeserializeObject<GroupModel>(result.Content.ReadAsStringAsync().Result);
                 }
             }
-            catch (WebException ex)
+            catch (Exception ex)
             {
                 ex.ToString();
             }
@@ -463,7 +456,7 @@ namespace LaunchPad.Interface
                     pro = JsonConvert.DeserializeObject<GroupModel>(await result.Content.ReadAsStringAsync());
                 }
             }
-            catch (WebException ex)
+            catch (Exception ex)
             {
                 ex.ToString();
             }
@@ -544,7 +537,7 @@ namespace LaunchPad.Interface
                 if (result.IsSuccessStatusCode)
                     return JsonConvert.DeserializeObject<GroupUsersModel>(ret);
             }
-            catch (WebException ex)
+            catch (Exception ex)
             {
                 ex.ToString();
             }
@@ -734,7 +727,7 @@ namespace LaunchPad.Interface
                 var ret = await res.Content.ReadAsStringAsync();
                 projectTalks = JsonConvert.DeserializeObject<List<MessageModel>>(ret);
             }
-            catch (WebException ex)
+            catch (Exception ex)
             {
                 ex.ToString();
             }
@@ -805,7 +798,7 @@ namespace LaunchPad.Interface
                     return result;
                 }
             }
-            catch (WebException ex)
+            catch (Exception ex)
             {
                 ex.ToString();
             }
@@ -1257,16 +1250,11 @@ namespace LaunchPad.Interface
             {
                 // This follows the same pattern as GetMemberInfo: ["1","2"] gives
                 // "?fileIds=1&fileIds=2". An empty list throws ArgumentOutOfRangeException past
-                // the WebException handler. A longer list loses its first element in the caller's
-                // hands.
+                // the WebException handler. The caller's list is left as it was.
                 var url = FileURL + "/api/file/list?" + "fileIds" + "=" + fileids[0];
-                if (fileids.Count > 1)
+                for (int i = 1; i < fileids.Count; i++)
                 {
-                    fileids.RemoveAt(0);
-                    foreach (var id in fileids)
-                    {
-                        url = url + "&" + "fileIds=" + id;
-                    }
+                    url = url + "&" + "fileIds=" + fileids[i];
                 }
 
                 HttpWebRequest myRequest = (HttpWebRequest)WebRequest.Create(url);

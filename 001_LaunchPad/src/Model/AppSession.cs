@@ -98,9 +98,9 @@ namespace LaunchPad.Model
             {
                 if (datas.ContainsKey(key))
                 {
-                    // != on object compares references, so a re-boxed equal int or a separate
-                    // equal string counts as a change.
-                    if (datas[key] != value)
+                    // Compared with Equals, so a re-boxed equal int or a separate equal string is
+                    // no change.
+                    if (!Equals(datas[key], value))
                     {
                         datas[key] = value;
 

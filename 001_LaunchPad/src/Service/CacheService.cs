@@ -7,8 +7,8 @@ using System.Windows.Media.Imaging;
 namespace LaunchPad.Service
 {
     /// <summary>
-    /// Process-wide in-memory caches. Reads and replacing an existing key take no lock; only adding
-    /// a new key is locked, each dictionary with its own lock object.
+    /// Process-wide in-memory caches. Every read and change of a dictionary, and of a group's user
+    /// list, takes that dictionary's own lock object.
     /// </summary>
     public class CacheService
     {
@@ -26,9 +26,12 @@ namespace LaunchPad.Service
             {
                 return null;
             }
-            if (OssFileCache.ContainsKey(key))
+            lock (obj)
             {
-                return OssFileCache[key];
+                if (OssFileCache.ContainsKey(key))
+                {
+                    return OssFileCache[key];
+                }
             }
             return null;
         }
@@ -43,20 +46,15 @@ namespace LaunchPad.Service
             {
                 return;
             }
-            if (OssFileCache.ContainsKey(key))
+            lock (obj)
             {
-                OssFileCache[key] = bitmapImage;
-            }
-            else
-            {
-                lock (obj)
+                if (OssFileCache.ContainsKey(key))
                 {
-                    // Re-checked inside the lock so two callers adding the same key cannot both
-                    // call Add, which would throw on the second.
-                    if (!OssFileCache.ContainsKey(key))
-                    {
-                        OssFileCache.Add(key, bitmapImage);
-                    }
+                    OssFileCache[key] = bitmapImage;
+                }
+                else
+                {
+                    OssFileCache.Add(key, bitmapImage);
                     // At 1001 entries 500 keys are removed, leaving 501. Which keys go follows
                     // Dictionary enumeration order, which is not guaranteed to be insertion order
                     // once keys have been removed.
@@ -81,13 +79,16 @@ namespace LaunchPad.Service
         /// </summary>
         internal static void RemoveFromGroupUsersCache(string groupId, string userId)
         {
-            if (GroupUsersCache.ContainsKey(groupId))
+            lock (obj3)
             {
-                var users = GroupUsersCache[groupId];
-                var user = users.FirstOrDefault(c => c.UserId == userId);
-                if (user != null)
+                if (GroupUsersCache.ContainsKey(groupId))
                 {
-                    users.Remove(user);
+                    var users = GroupUsersCache[groupId];
+                    var user = users.FirstOrDefault(c => c.UserId == userId);
+                    if (user != null)
+                    {
+                        users.Remove(user);
+                    }
                 }
             }
         }
@@ -101,9 +102,12 @@ namespace LaunchPad.Service
             {
                 return null;
             }
-            if (UserImageCache.ContainsKey(key))
+            lock (obj2)
             {
-                return UserImageCache[key];
+                if (UserImageCache.ContainsKey(key))
+                {
+                    return UserImageCache[key];
+                }
             }
             return null;
         }
@@ -118,19 +122,15 @@ namespace LaunchPad.Service
             {
                 return;
             }
-            if (UserImageCache.ContainsKey(key))
+            lock (obj2)
             {
-                UserImageCache[key] = bitmapImage;
-            }
-            else
-            {
-                lock (obj2)
+                if (UserImageCache.ContainsKey(key))
                 {
-                    if (!UserImageCache.ContainsKey(key))
-                    {
-                        UserImageCache.Add(key, bitmapImage);
-                    }
-
+                    UserImageCache[key] = bitmapImage;
+                }
+                else
+                {
+                    UserImageCache.Add(key, bitmapImage);
                 }
             }
         }
@@ -141,9 +141,12 @@ namespace LaunchPad.Service
         /// </summary>
         public static List<UserDataModel> GetFromGroupUsersCache(string key)
         {
-            if (GroupUsersCache.ContainsKey(key))
+            lock (obj3)
             {
-                return GroupUsersCache[key];
+                if (GroupUsersCache.ContainsKey(key))
+                {
+                    return GroupUsersCache[key];
+                }
             }
             return null;
         }
@@ -158,23 +161,19 @@ namespace LaunchPad.Service
 
             if (user == null) return;
 
-            if (GroupUsersCache.ContainsKey(key))
+            lock (obj3)
             {
-                var users = GroupUsersCache[key];
-                if (users.FirstOrDefault(c => c.UserId == user.UserId) == null)
+                if (GroupUsersCache.ContainsKey(key))
                 {
-                    users.Add(user);
-                }
-            }
-            else
-            {
-                lock (obj3)
-                {
-                    if (!GroupUsersCache.ContainsKey(key))
+                    var users = GroupUsersCache[key];
+                    if (users.FirstOrDefault(c => c.UserId == user.UserId) == null)
                     {
-                        GroupUsersCache.Add(key, new List<UserDataModel>() { user });
+                        users.Add(user);
                     }
-
+                }
+                else
+                {
+                    GroupUsersCache.Add(key, new List<UserDataModel>() { user });
                 }
             }
 
@@ -191,20 +190,9 @@ namespace LaunchPad.Service
 
             if (users == null) return;
 
-            if (GroupUsersCache.ContainsKey(key))
+            lock (obj3)
             {
                 GroupUsersCache[key] = users;
-            }
-            else
-            {
-                lock (obj3)
-                {
-                    if (!GroupUsersCache.ContainsKey(key))
-                    {
-                        GroupUsersCache.Add(key, users);
-                    }
-
-                }
             }
           
               

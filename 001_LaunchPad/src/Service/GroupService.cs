@@ -86,6 +86,8 @@ namespace LaunchPad.Service
                 {
                     return null;
                 }
+                // A call that started while the cache was still empty may have filled it already.
+                GroupCache.Clear();
                 foreach (var item in result.Items)
                 {
                     GroupCache.Add(item);

@@ -33,7 +33,7 @@ namespace LaunchPad.UIUtils
         /// <summary>
         /// Only images, docs whose transform succeeded and Bim files open; anything else does
         /// nothing. Because the viewers are async void, this catch only sees exceptions thrown
-        /// before their first await.
+        /// before their first await; the viewers catch the rest themselves.
         /// </summary>
         public static void ViewFile(GroupAttachModel attachModel)
         {
@@ -60,13 +60,20 @@ namespace LaunchPad.UIUtils
 
         private async static void ViewDwg(GroupAttachModel attachModel)
         {
-            var service = MyServiceProvider.GetService<ApiInterface>();
-            var viewToken = await service.GetDwgFileViewTokenAsync(attachModel.Id);
-            OfficeView view = new OfficeView(GlobalVariable.serviceadress + "/web/Viewers/Bimfaceviewer?viewToken=" + viewToken + "&originobjectkey=" + attachModel.OriginObjectKey, attachModel.Name);
-            // Forward is hidden only in the Bim viewer.
-            view.Forward.Visibility = Visibility.Hidden;
-            view.Owner = MainWindow;
-            view.Show();
+            try
+            {
+                var service = MyServiceProvider.GetService<ApiInterface>();
+                var viewToken = await service.GetDwgFileViewTokenAsync(attachModel.Id);
+                OfficeView view = new OfficeView(GlobalVariable.serviceadress + "/web/Viewers/Bimfaceviewer?viewToken=" + viewToken + "&originobjectkey=" + attachModel.OriginObjectKey, attachModel.Name);
+                // Forward is hidden only in the Bim viewer.
+                view.Forward.Visibility = Visibility.Hidden;
+                view.Owner = MainWindow;
+                view.Show();
+            }
+            catch (Exception e)
+            {
+                LogUtils.ErrorLogTxt(e);
+            }
         }
 
         public async static void ViewImage(string originObjectKey)

@@ -240,13 +240,14 @@ namespace LaunchPad.Utilities
             // gives "a.pdf". A path with no backslash gives LastIndexOf -1, so the whole string is
             // used.
             string filename = localpath.Substring(localpath.LastIndexOf("\\") + 1);
+            HttpWebRequest request2 = null;
             try
             {
                 //设置【Form表单】的边界值
                 string boundary = "---------------------------" + DateTime.Now.Ticks.ToString("x");
                 byte[] boundarybytes = System.Text.Encoding.ASCII.GetBytes("\r\n--" + boundary + "\r\n");
                 //发起请求
-                var request2 = (HttpWebRequest)WebRequest.Create(GlobalVariable.serviceadress + "/api/Files/UploadFile?groupId=" + groupId);
+                request2 = (HttpWebRequest)WebRequest.Create(GlobalVariable.serviceadress + "/api/Files/UploadFile?groupId=" + groupId);
                 request2.Method = "Post";//请求方式为post 
                 request2.ContentType = "application/json";//其他选项为默认
                 request2.MaximumAutomaticRedirections = 1;
@@ -278,10 +279,8 @@ namespace LaunchPad.Utilities
                             //读取文件流中的所有数据
                             fileStream.Read(bytes, 0, (int)(fileStream.Length));
                             #region 使用 httpclient 上传
-                            // Any failure of this post is swallowed by the empty catch below,
-                            // including a timeout, an exception from .Result or a body that does
-                            // not parse. The loop then ends and the caller receives the empty
-                            // FileInfos created at the start rather than null.
+                            // An error status, a timeout or a body that does not parse reaches
+                            // the caller as an exception.
                             try
                             {
                                 // The result of this method comes from this HttpClient post: a
@@ -302,7 +301,7 @@ namespace LaunchPad.Utilities
                                     // downloads below. The .Result calls block the calling thread
                                     // until the post finishes or times out.
                                     client.Timeout = TimeSpan.FromMinutes(8);
-                                    using (var stream1 = client.PostAsync(url, content).Result.Content.ReadAsStreamAsync().Result)
+                                    using (var stream1 = client.PostAsync(url, content).Result.EnsureSuccessStatusCode().Content.ReadAsStreamAsync().Result)
                                     {
                                         flist = JsonConvert.DeserializeObject<FileInfos>(new StreamReader(stream1).ReadToEnd());
                                         return flist;
@@ -312,7 +311,7 @@ namespace LaunchPad.Utilities
 
                             catch
                             {
-
+                                throw;
                             }
                             #endregion
                         }
@@ -325,6 +324,11 @@ namespace LaunchPad.Utilities
                 // Only a WebException shows this prompt. Other exceptions, such as an IOException
                 // from File.Open, propagate to the caller.
                 MessageBox.Show("文档已被使用 请先关闭文档");
+            }
+            finally
+            {
+                // The form request is never sent; aborting it releases its connection.
+                request2?.Abort();
             }
 
 
@@ -444,8 +448,8 @@ namespace LaunchPad.Utilities
         /// </summary>
         public static void GetFile(string groupId, string attachmentId, string FileName, string Localmidpath, string lastPath, bool isopen)
         {
-            // Every exception is swallowed, so the caller gets no signal. The only trace of
-            // success is the file at lastPath.
+            // An error status, a failed download or a failed move reaches the caller as an
+            // exception.
             try
             {
                 using (HttpClient client = new HttpClient())
@@ -464,19 +468,21 @@ namespace LaunchPad.Utilities
                     // is then streamed to disk in 1,024,000-byte chunks rather than buffered whole
                     // in memory.
                     HttpResponseMessage response = client.SendAsync(request1, HttpCompletionOption.ResponseHeadersRead).Result;
+                    // An error status throws here, so its body is never saved as the file.
+                    response.EnsureSuccessStatusCode();
 
                     // read bytes and save to file
                     using (Stream stream1 = response.Content.ReadAsStreamAsync().Result)
                     {
-
+                        // A partial file left by an earlier failed download is removed first.
+                        File.Delete(Localmidpath);
                         int bufferSize = 1024000;
                         byte[] buffer = new byte[bufferSize];
                         int readCount = 0;
                         while ((readCount = stream1.Read(buffer, 0, bufferSize)) > 0)
                         {
                             // Each chunk is appended to Localmidpath, and the file is reopened for
-                            // every read. That path must not exist before the call, because any
-                            // bytes already there end up in front of the download.
+                            // every read.
                             using (FileStream fileStream1 = new FileStream(Localmidpath, FileMode.Append, FileAccess.Write))
                             {
                                 fileStream1.Write(buffer, 0, readCount);
@@ -484,9 +490,8 @@ namespace LaunchPad.Utilities
                             }
                         }
                         System.IO.FileInfo file1 = new System.IO.FileInfo(Localmidpath);
-                        // MoveTo throws if lastPath already exists. The catch below swallows that,
-                        // and the downloaded bytes stay at Localmidpath, where a later call would
-                        // append to them.
+                        // MoveTo throws if lastPath already exists; the downloaded bytes then stay
+                        // at Localmidpath until the next call removes them.
                         file1.MoveTo(lastPath);
                         if (isopen)
                         {
@@ -499,14 +504,15 @@ namespace LaunchPad.Utilities
             }
             catch (Exception)
             {
+                throw;
             }
 
         }
 
         /// <summary>
         /// Same download flow as GetFile, but addressed by documentId instead of attachmentId, and
-        /// the result is never opened. The same rules hold: Localmidpath and localpath must both be
-        /// absent beforehand.
+        /// the result is never opened. The same rules hold: localpath must be absent beforehand,
+        /// and failures reach the caller.
         /// </summary>
         public static void NewGetFile(string groupId, string documentId, string Localmidpath, string localpath)
         {
@@ -526,11 +532,14 @@ namespace LaunchPad.Utilities
                     client.Timeout = TimeSpan.FromMinutes(5);
                     request1.Headers.Add("Authorization", Tokken.Mytokken);
                     HttpResponseMessage response = client.SendAsync(request1, HttpCompletionOption.ResponseHeadersRead).Result;
+                    // An error status throws here, so its body is never saved as the file.
+                    response.EnsureSuccessStatusCode();
 
                     // read bytes and save to file
                     using (Stream stream1 = response.Content.ReadAsStreamAsync().Result)
                     {
-
+                        // A partial file left by an earlier failed download is removed first.
+                        File.Delete(Localmidpath);
                         int bufferSize = 1024000;
                         byte[] buffer = new byte[bufferSize];
                         int readCount = 0;
@@ -549,6 +558,7 @@ namespace LaunchPad.Utilities
             }
             catch (Exception)
             {
+                throw;
             }
 
         }
@@ -650,11 +660,14 @@ namespace LaunchPad.Utilities
                         client.Timeout = TimeSpan.FromMinutes(5);
                         request1.Headers.Add("Authorization", Tokken.Mytokken);
                         HttpResponseMessage response = client.SendAsync(request1, HttpCompletionOption.ResponseHeadersRead).Result;
+                        // An error status throws here, so its body is never saved as the file.
+                        response.EnsureSuccessStatusCode();
 
                         // read bytes and save to file
                         using (Stream stream1 = response.Content.ReadAsStreamAsync().Result)
                         {
-
+                            // A partial file left by an earlier failed download is removed first.
+                            File.Delete(Localmidpath);
                             int bufferSize = 1024000;
                             byte[] buffer = new byte[bufferSize];
                             int readCount = 0;
@@ -676,6 +689,7 @@ namespace LaunchPad.Utilities
             }
             catch (Exception)
             {
+                throw;
             }
 
         }

@@ -131,8 +131,9 @@ namespace LaunchPad.View
         private void AnimationLoaded(object sender, RoutedEventArgs e)
         {
 
-            controller = ImageBehavior.GetAnimationController(sender as Image);
-            controller.GotoFrame(controller.FrameCount - 2);
+            // The icon's own controller: the shared one stays with the voice playing now.
+            ImageAnimationController loadedController = ImageBehavior.GetAnimationController(sender as Image);
+            loadedController.GotoFrame(loadedController.FrameCount - 2);
         }
     }
 }

@@ -85,11 +85,18 @@ namespace LaunchPad.View
         private async void OnTimedEvent(Object source, ElapsedEventArgs e)
         {
             // Does nothing until a login has stored a refresh token. The token refresh is awaited
-            // before the connection is rebuilt.
-            if (!string.IsNullOrEmpty(CurrentLoginInfo.RefreshToken))
+            // before the connection is rebuilt; a failure is logged and the next tick tries again.
+            try
             {
-                await Interface.RefreshToken();
-                await SocketService.BuildConnection();
+                if (!string.IsNullOrEmpty(CurrentLoginInfo.RefreshToken))
+                {
+                    await Interface.RefreshToken();
+                    await SocketService.BuildConnection();
+                }
+            }
+            catch (Exception ex)
+            {
+                LogUtils.ErrorLogTxt(ex);
             }
         }
 

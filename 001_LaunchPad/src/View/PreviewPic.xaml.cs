@@ -95,9 +95,10 @@ namespace LaunchPad.View
             }
             catch (Exception ex)
             {
+                // Bytes that are not an image give null, which the callers check.
+                return null;
             }
 
-            // If decoding throws, the partly initialised bitmap is still returned, never null.
             return bmp;
         }
 

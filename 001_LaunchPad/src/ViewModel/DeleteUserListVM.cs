@@ -177,7 +177,7 @@ namespace LaunchPad.ViewModel
                         {
                             return;
                         }
-                        if (DelUserInfos.Contains(SeletedUserInfos))
+                        if (DelUserInfos.Contains(SeletedPartUserInfos))
                         {
                             return;
                         }
@@ -265,7 +265,7 @@ namespace LaunchPad.ViewModel
             {
                 foreach (WechatUserInfo item in this.AllUserInfos)
                 {
-                    if (item.WechatUserName.Contains(SearchDelUser))
+                    if (item.WechatUserName != null && item.WechatUserName.Contains(SearchDelUser))
                     {
                         if (PartUserInfos.Contains(item))
                         {

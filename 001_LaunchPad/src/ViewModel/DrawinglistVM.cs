@@ -92,9 +92,12 @@ namespace LaunchPad.ViewModel
                 {
                     return;
                 }
-                // The upload runs on the calling thread and finishes before the success message
-                // appears.
-                NewPostGet.DashBoardFileUpload(UserLogined.ProjectId, fileDialog.FileName);
+                // Every picked file is uploaded on the calling thread, one after another, before the
+                // success message appears.
+                foreach (string fileName in fileDialog.FileNames)
+                {
+                    NewPostGet.DashBoardFileUpload(UserLogined.ProjectId, fileName);
+                }
                 System.Windows.MessageBox.Show("上传成功");
                 //并异步更新UI
                 BitmapImage defImage = MyBitmapUtils.Get("/Resources/Drawing.png", UriKind.Relative);

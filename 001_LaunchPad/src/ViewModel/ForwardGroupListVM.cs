@@ -166,7 +166,7 @@ namespace LaunchPad.ViewModel
                 {
                     if (!SeletedPartUserInfos.UserIsChecked)
                     {
-                        if (ForwardGroups.Contains(SeletedGroupInfos))
+                        if (ForwardGroups.Contains(SeletedPartUserInfos))
                         {
                             return;
                         }

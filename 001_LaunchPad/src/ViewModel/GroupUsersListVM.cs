@@ -47,6 +47,7 @@ namespace LaunchPad.ViewModel
                             if (window.ShowDialog() == true)
                             {
                                 List<UserChatinfos> list = new List<UserChatinfos>();
+                                bool removeFailed = false;
                                 foreach (var item in AllUserChatinfos)
                                 {
                                     foreach (var item1 in vm.DelUserInfos)
@@ -57,11 +58,16 @@ namespace LaunchPad.ViewModel
                                             groupRemoveMemberModel.UserId = item.Userid;
                                             groupRemoveMemberModel.GroupId = UserLogined.ProjectId;
                                             // Each matching member is removed on the server one
-                                            // call at a time; an exception here ends the command
-                                            // silently, and members already removed stay in the
-                                            // displayed list.
-                                            Interface.RemoveMember(groupRemoveMemberModel);
-                                            list.Add(item);
+                                            // call at a time; only a member the server confirms
+                                            // leaves the displayed list.
+                                            if (Interface.RemoveMember(groupRemoveMemberModel).UserId == item.Userid)
+                                            {
+                                                list.Add(item);
+                                            }
+                                            else
+                                            {
+                                                removeFailed = true;
+                                            }
                                         }
                                     }
                                 }
@@ -75,12 +81,16 @@ namespace LaunchPad.ViewModel
                                         AllUserChatinfos.Remove(item);
                                     }
                                 }
+                                if (removeFailed)
+                                {
+                                    new Tip("删除群成员失败，请重试").ShowAndAutoClose();
+                                }
                             }
                         }
                     }
                     catch (Exception)
                     {
-
+                        new Tip("删除群成员失败，请重试").ShowAndAutoClose();
                     }
 
                 }, null);
@@ -209,7 +219,7 @@ namespace LaunchPad.ViewModel
                     {
                         // The match is case-sensitive, and the "删除" entry can match like any
                         // member.
-                        if (task.NickName.Contains(WeChatSearchTxt))
+                        if (task.NickName != null && task.NickName.Contains(WeChatSearchTxt))
                         {
                             if (UserChatinfosPart.Contains(task))
                             {
@@ -238,7 +248,11 @@ namespace LaunchPad.ViewModel
                     CloseGroup window = new CloseGroup();
                     if (window.ShowDialog() == true)
                     {
-                        await Interface.CloseGroupAsync(UserLogined.ProjectId);
+                        GroupCloseModel closed = await Interface.CloseGroupAsync(UserLogined.ProjectId);
+                        if (string.IsNullOrEmpty(closed.Id))
+                        {
+                            new Tip(closed.ErrorMessage?.Message ?? "关闭讨论失败，请重试").ShowAndAutoClose();
+                        }
                         window.Close();
                     }
                 }
@@ -247,7 +261,10 @@ namespace LaunchPad.ViewModel
                     QuiteGroup window = new QuiteGroup();
                     if (window.ShowDialog() == true)
                     {
-                        Interface.QuitGroup(UserLogined.ProjectId);
+                        if (string.IsNullOrEmpty(Interface.QuitGroup(UserLogined.ProjectId).Id))
+                        {
+                            new Tip("退出讨论失败，请重试").ShowAndAutoClose();
+                        }
                         window.Close();
                     }
                 }

@@ -1785,7 +1785,7 @@ namespace LaunchPad.ViewModel
                 // On failure the echo stays as typed and the error text is shown as a tip.
                 chatmsg2.AttachModel = prj;
             }
-            else if (!String.IsNullOrEmpty(prj.ErrorMessage.Message))
+            else if (!String.IsNullOrEmpty(prj.ErrorMessage?.Message))
             {
 
                 Tip wc = new Tip(prj.ErrorMessage.Message);
@@ -2381,7 +2381,7 @@ namespace LaunchPad.ViewModel
                     {
                         // string.Contains is case-sensitive, so the search matches nicknames
                         // exactly as typed.
-                        if (item.NickName.Contains(WeChatSearchTxt))
+                        if (item.NickName != null && item.NickName.Contains(WeChatSearchTxt))
                         {
                             if (!UserChatinfosPart.Contains(item))
                             {
@@ -2987,7 +2987,7 @@ namespace LaunchPad.ViewModel
                 }
             }
 
-            if (item.Creator.UserId == Model.UserLogined.UserID)
+            if (item.Creator?.UserId == Model.UserLogined.UserID)
             {
                 user.IsOwnerVisibility = false;
                 user.OwnerVisibility = true;

@@ -81,9 +81,9 @@ namespace LaunchPad.ViewModel
             GroupModel result = IsFirst
                 ? await Interface.CreateNewGroup(new GroupCreateInModel { Name = GroupName, Description = GroupDescription })
                 : await Interface.UpdateGroup(new GroupUpdateInModel { Id = UserLogined.ProjectId, Name = GroupName, Description = GroupDescription });
-            if (result?.ErrorMessage != null)
+            if (string.IsNullOrEmpty(result?.Id))
             {
-                new Tip(result.ErrorMessage.Message).ShowAndAutoClose();
+                new Tip(result?.ErrorMessage?.Message ?? "保存失败，请重试").ShowAndAutoClose();
                 return;
             }
             MainWindow.DialogResult = true;
