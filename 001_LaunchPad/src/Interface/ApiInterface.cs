@@ -148,6 +148,8 @@ namespace LaunchPad.Interface
                 // CurrentUser.
                 var refreshtokenUrl = AccountURL + "/api/Login/WeChatOpenPlatform/RefreshToken?" + "refreshToken=" + CurrentLoginInfo.RefreshToken;
                 HttpResponseMessage loginResult = await _client.GetAsync(refreshtokenUrl);
+                // An error status throws to the caller and keeps the current token.
+                loginResult.EnsureSuccessStatusCode();
                 string retString = await loginResult.Content.ReadAsStringAsync();
                 TokenDataModel tokenModel = JsonConvert.DeserializeObject<TokenDataModel>(retString);
 
@@ -163,7 +165,7 @@ namespace LaunchPad.Interface
             }
             catch (Exception ex)
             {
-                
+                throw;
             }
         }
         public async Task<UserDataModel> GetCurrentUser()
@@ -1122,22 +1124,21 @@ namespace LaunchPad.Interface
         {
             // There are no headers and no try block here, so failures reach the caller.
             // FileMode.Create overwrites any existing file at path.
-            HttpWebResponse response = (HttpWebRequest.Create(url) as HttpWebRequest).GetResponse() as HttpWebResponse;
-
-            Stream sm = response.GetResponseStream();
-            Stream sm1 = new FileStream(path, FileMode.Create);   //文件存储位置
-            byte[] read = new byte[1024];
-            int realReadLen = sm.Read(read, 0, read.Length);
-
-            while (realReadLen > 0)
+            // The response and both streams are closed even when a read or write throws.
+            using (HttpWebResponse response = (HttpWebRequest.Create(url) as HttpWebRequest).GetResponse() as HttpWebResponse)
+            using (Stream sm = response.GetResponseStream())
+            using (Stream sm1 = new FileStream(path, FileMode.Create))   //文件存储位置
             {
-                sm1.Write(read, 0, realReadLen);
-                realReadLen = sm.Read(read, 0, read.Length);
+                byte[] read = new byte[1024];
+                int realReadLen = sm.Read(read, 0, read.Length);
 
+                while (realReadLen > 0)
+                {
+                    sm1.Write(read, 0, realReadLen);
+                    realReadLen = sm.Read(read, 0, read.Length);
+
+                }
             }
-
-            sm1.Close();
-            sm.Close();
 
             return path;
         }
@@ -1299,6 +1300,8 @@ namespace LaunchPad.Interface
                     //发送get请求
                     var response = client.SendAsync(httpRequestMessage, HttpCompletionOption.
                                     ResponseHeadersRead).Result;
+                    // An error status throws here, so its body is never saved as the file.
+                    response.EnsureSuccessStatusCode();
                     var totalSize = response.Content.Headers.ContentLength;
 
                     //响应内容范围
@@ -1319,6 +1322,9 @@ namespace LaunchPad.Interface
 
                         var temptime = DateTime.Now.Second;
 
+                        // A partial file left by an earlier failed download is removed first.
+                        File.Delete(Localmidpath);
+
                         while (true)
                         {
                             int Count = httpClientStream.Read(totalbytes, 0, size);
@@ -1328,8 +1334,7 @@ namespace LaunchPad.Interface
                             }
 
                             // The intermediate file is reopened in Append mode for every chunk, so
-                            // each chunk lands after the previous one. Bytes already in that file
-                            // from an earlier run stay in front of the new data.
+                            // each chunk lands after the previous one.
                             using (FileStream fs1 = new FileStream(Localmidpath, FileMode.Append,
                                                         FileAccess.Write))
                             {
@@ -1340,15 +1345,15 @@ namespace LaunchPad.Interface
 
                         // Moving only after the loop means the final path appears only once the
                         // whole body has been written. FileInfo.MoveTo throws if the final path
-                        // already exists. That exception is caught below, and the intermediate
-                        // file stays where it is.
+                        // already exists; that exception reaches the caller, and the intermediate
+                        // file stays where it is until the next download removes it.
                         myfile.MoveTo(localpath);
                     }
                 }
             }
             catch (Exception ex)
             {
-
+                throw;
             }
         }
 
@@ -1361,7 +1366,7 @@ namespace LaunchPad.Interface
                 return null;
 
             // isTemp is always true on this path.
-            var temp = FileURL + "/api/file/upload-policy" + "?" + "fileName=" + fileNameX + "&" + "isTemp=true";
+            var temp = FileURL + "/api/file/upload-policy" + "?" + "fileName=" + Uri.EscapeDataString(fileNameX) + "&" + "isTemp=true";
 
             var res = await _client.GetAsync(temp);
 

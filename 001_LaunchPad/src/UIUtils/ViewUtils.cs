@@ -144,9 +144,9 @@ namespace LaunchPad.UIUtils
                 picView.Owner = MainWindow;
                 picView.Show();
             }
-            catch (System.Exception)
+            catch (System.Exception e)
             {
-
+                LogUtils.ErrorLogTxt(e);
             }
         }
         #endregion

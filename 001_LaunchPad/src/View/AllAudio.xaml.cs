@@ -35,10 +35,12 @@ namespace LaunchPad.View
             InitializeComponent();
             this.Interface = Service.MyServiceProvider.GetService<ApiInterface>();
             IsPlay = false;
-            // Each instance adds its own handler to the shared player, so every instance receives
-            // MediaEnded.
+            // Each loaded instance adds its own handler to the shared player, so every instance
+            // on screen receives MediaEnded; an unloaded one takes its handler off again.
             media.MediaEnded -= Media_MediaEnded;
             media.MediaEnded += Media_MediaEnded;
+            Loaded += (s, e) => { media.MediaEnded -= Media_MediaEnded; media.MediaEnded += Media_MediaEnded; };
+            Unloaded += (s, e) => media.MediaEnded -= Media_MediaEnded;
         }
 
         /// <summary>
@@ -50,7 +52,7 @@ namespace LaunchPad.View
         private void Voice_MouseLeftButtonUp(object sender, RoutedEventArgs e)
         {
             // Any failure, such as a download error or a Tag that is not a GroupAttachModel, ends
-            // the click silently.
+            // the click with a tip.
             try
             {
                 Image image = sender as Image;
@@ -63,6 +65,7 @@ namespace LaunchPad.View
                         // shows.
                         controller.GotoFrame(controller.FrameCount - 2);
                         controller.Pause();
+                        media.Stop();
                         // Lets the earlier control start again on its next click instead of
                         // stopping.
                         isPlayAudio.IsPlay = false;
@@ -112,6 +115,7 @@ namespace LaunchPad.View
             }
             catch (Exception)
             {
+                new Tip("语音加载失败，请重试").ShowAndAutoClose();
             }
         }
 

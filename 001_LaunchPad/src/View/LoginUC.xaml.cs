@@ -113,22 +113,30 @@ namespace LaunchPad.View
                 {
                     _ = Task.Run(() =>
                     {
-                        //获取方式
-                        var html = browser.GetMainFrame().GetSourceAsync().Result;
-                        Regex reg = new Regex("(?i)<img\\b[^>]*?src=(['\"]?)([^'\"\\s>]+)\\1[^>]*>");
-                        MatchCollection matchs = reg.Matches(html);
-                        string src = String.Empty;
-                        // Only the last img src survives the loop, and the host is prepended to
-                        // it.
-                        foreach (Match m in matchs)
+                        try
                         {
-                            src = m.Groups[2].Value + "\n";
+                            //获取方式
+                            var html = browser.GetMainFrame().GetSourceAsync().Result;
+                            Regex reg = new Regex("(?i)<img\\b[^>]*?src=(['\"]?)([^'\"\\s>]+)\\1[^>]*>");
+                            MatchCollection matchs = reg.Matches(html);
+                            string src = String.Empty;
+                            // Only the last img src survives the loop, and the host is prepended
+                            // to it.
+                            foreach (Match m in matchs)
+                            {
+                                src = m.Groups[2].Value + "\n";
+                            }
+                            src = WechatUrl + src;
+                            this.Dispatcher.Invoke(() =>
+                            {
+                                wenpic.Source = new BitmapImage(new Uri(src));
+                            });
                         }
-                        src = WechatUrl + src;
-                        this.Dispatcher.Invoke(() =>
+                        catch (Exception ex)
                         {
-                            wenpic.Source = new BitmapImage(new Uri(src));
-                        });
+                            LogUtils.ErrorLogTxt(ex);
+                            RefreshCode();
+                        }
                     });
                     return;
 

@@ -91,14 +91,17 @@ namespace LaunchPad.View
                 var dic = ParseQueryString(url);
                 // The viewer address must carry an originobjectkey parameter; the saved file comes
                 // from the path resolved from it, not from the viewer URL. Without the key,
-                // KeyNotFoundException is raised and caught below, so no tip shows.
+                // KeyNotFoundException is raised and caught below, which shows the failure tip.
                 string filePath = Interface.GetFileOssPath(dic["originobjectkey"]);
                 Interface.DownloadDoc(filePath, GlobalVariable.dataAddress + Info.FileName + "_Downloading", distinationFile);
                 Tip tip = new Tip("文件保存成功");
                 tip.ShowAndAutoClose();
             }
 
-            catch (Exception) { }
+            catch (Exception)
+            {
+                new Tip("文件保存失败，请重试").ShowAndAutoClose();
+            }
 
         }
 

@@ -109,9 +109,13 @@ namespace LaunchPad.View
                     model.IsChecked = true;
                     UserTagsModel userTags = new UserTagsModel();
                     userTags.TagName = NewTag.Text.ToString();
-                    // If this call throws, the catch below drops the exception: no tag is added
-                    // and the box keeps its text.
+                    // If this call fails, a tip shows: no tag is added and the box keeps its text.
                     var result = Interface.UserTagCreate(userTags);
+                    if (result.Id == 0)
+                    {
+                        new Tip("创建标签失败，请重试").ShowAndAutoClose();
+                        return;
+                    }
                     model.TagId = result.Id.ToString();
                     tagCreateVM.AllTags.Add(model);
                 }

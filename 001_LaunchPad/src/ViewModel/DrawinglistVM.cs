@@ -142,8 +142,9 @@ namespace LaunchPad.ViewModel
             catch (System.Exception)
             {
 
-                // Failures from the dialog or the upload end here with no message. Exceptions
+                // Failures from the dialog or the upload end here with a message. Exceptions
                 // raised inside the background refresh do not reach this catch.
+                System.Windows.MessageBox.Show("上传失败");
                 return;
             }
         }

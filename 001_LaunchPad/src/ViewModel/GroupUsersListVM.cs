@@ -48,32 +48,26 @@ namespace LaunchPad.ViewModel
                             {
                                 List<UserChatinfos> list = new List<UserChatinfos>();
                                 bool removeFailed = false;
-                                foreach (var item in AllUserChatinfos)
+                                // Every member picked in the dialog is removed, also one who joined
+                                // after this list was built and so has no row here.
+                                foreach (var item1 in vm.DelUserInfos)
                                 {
-                                    foreach (var item1 in vm.DelUserInfos)
+                                    GroupRemoveMemberModel groupRemoveMemberModel = new GroupRemoveMemberModel();
+                                    groupRemoveMemberModel.UserId = item1.WechatUsertid;
+                                    groupRemoveMemberModel.GroupId = UserLogined.ProjectId;
+                                    // Each member is removed on the server one call at a time;
+                                    // only a member the server confirms leaves the displayed list.
+                                    if (Interface.RemoveMember(groupRemoveMemberModel).UserId == item1.WechatUsertid)
                                     {
-                                        if (item.Userid == item1.WechatUsertid)
-                                        {
-                                            GroupRemoveMemberModel groupRemoveMemberModel = new GroupRemoveMemberModel();
-                                            groupRemoveMemberModel.UserId = item.Userid;
-                                            groupRemoveMemberModel.GroupId = UserLogined.ProjectId;
-                                            // Each matching member is removed on the server one
-                                            // call at a time; only a member the server confirms
-                                            // leaves the displayed list.
-                                            if (Interface.RemoveMember(groupRemoveMemberModel).UserId == item.Userid)
-                                            {
-                                                list.Add(item);
-                                            }
-                                            else
-                                            {
-                                                removeFailed = true;
-                                            }
-                                        }
+                                        list.AddRange(AllUserChatinfos.Where(c => c.Userid == item1.WechatUsertid));
+                                    }
+                                    else
+                                    {
+                                        removeFailed = true;
                                     }
                                 }
-                                // Removal from the bound list is done after the nested loops
-                                // because changing AllUserChatinfos while enumerating it with
-                                // foreach throws.
+                                // Removal from the bound list is done after the loop, once the
+                                // server has answered for every member.
                                 if (list.Count != 0)
                                 {
                                     foreach (var item in list)
@@ -201,7 +195,7 @@ namespace LaunchPad.ViewModel
             }
             catch (Exception)
             {
-
+                new Tip("加载群成员失败，请重试").ShowAndAutoClose();
             }
         }
         /// <summary>

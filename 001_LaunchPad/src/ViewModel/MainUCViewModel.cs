@@ -1578,9 +1578,14 @@ namespace LaunchPad.ViewModel
                 byte[] imgBytes = new byte[len];
                 fs.Read(imgBytes, 0, len);
                 fs.Close();
-                System.Drawing.Bitmap bmp = new Bitmap(new MemoryStream(imgBytes));
-                var bitmapSource = Imaging.CreateBitmapSourceFromHBitmap(bmp.GetHbitmap(), IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
-                return bitmapSource;
+                // The bitmap and its GDI handle are released once the copy is made.
+                using (System.Drawing.Bitmap bmp = new Bitmap(new MemoryStream(imgBytes)))
+                {
+                    IntPtr hBitmap = bmp.GetHbitmap();
+                    var bitmapSource = Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+                    DeleteObject(hBitmap);
+                    return bitmapSource;
+                }
             }
             catch (Exception)
             {
@@ -2424,7 +2429,6 @@ namespace LaunchPad.ViewModel
                                 if (element is InlineUIContainer && !(((InlineUIContainer) element).Child is Selectuser))
                                 {
                                     count++;
-                                    Tokken.FileCount++;
                                 } 
                             }
                         }
@@ -2443,6 +2447,7 @@ namespace LaunchPad.ViewModel
                         var imgpath = "图片已粘贴至" + DateTime.Now.ToString("f") + ".png";
                         allPics.pic.Source = img;
                         allPics.docname.Text = imgpath;  
+                        Tokken.FileCount++;
                         InlineUIContainer inlineUIContainer = new InlineUIContainer(allPics, ChatRichTextBox.Selection.Start);
                         ChatRichTextBox.CaretPosition = inlineUIContainer.ElementEnd;
                         ChatRichTextBox.Focus();
