@@ -175,9 +175,10 @@ namespace LaunchPad.Interface
             {
                 var currentuserurl = AccountURL + "/api/Users/me";
 
-                // CurrentUser is replaced with whatever is deserialized, regardless of the status
-                // code.
+                // Only a success replaces CurrentUser; an error status leaves it as it was and
+                // returns an empty model.
                 HttpResponseMessage client = await _client.GetAsync(currentuserurl);
+                client.EnsureSuccessStatusCode();
                 string result = await client.Content.ReadAsStringAsync();
                 userinfomodel = JsonConvert.DeserializeObject<UserDataModel>(result);
                 CurrentUser = userinfomodel;
@@ -1401,9 +1402,8 @@ namespace LaunchPad.Interface
             // At most one redirect is followed.
             myRequest.MaximumAutomaticRedirections = 1;
             myRequest.AllowAutoRedirect = true;
-            // With an infinite timeout, a synchronous call blocks the calling thread for as long
-            // as the server takes.
-            myRequest.Timeout = Timeout.Infinite;
+            // A synchronous call waits at most 10 seconds for the answer, as _client does.
+            myRequest.Timeout = (int)TimeSpan.FromSeconds(10).TotalMilliseconds;
             myRequest.Headers.Add("Authorization", Tokken.Mytokken);
             myRequest.Headers.Add("apiVersion", ApiVersion);
             myRequest.Headers.Add("platformVersion", PlatformVersion);

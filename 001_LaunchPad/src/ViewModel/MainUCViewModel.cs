@@ -2838,17 +2838,19 @@ namespace LaunchPad.ViewModel
 
         public string InterceptStr(string str)
         {
-            System.Drawing.Font font = new System.Drawing.Font(" 宋体 ", 0.9375f, System.Drawing.FontStyle.Bold);
-            System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(new Bitmap(1, 1));
+            // The font, bitmap and graphics are released when the method returns.
+            using System.Drawing.Font font = new System.Drawing.Font(" 宋体 ", 0.9375f, System.Drawing.FontStyle.Bold);
+            using Bitmap measureBitmap = new Bitmap(1, 1);
+            using System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(measureBitmap);
             System.Drawing.SizeF sizeF = g.MeasureString(str, font);
             // Names narrower than 16 measured units are returned unchanged. Longer ones are cut
             // once the measured prefix passes 16 and get an ellipsis.
             if (sizeF.Width >= 16)
             {
                 string str1 = string.Empty;
-                for (int i = 0; i <= str.Length; i++)
+                for (int i = 0; i < str.Length; i++)
                 {
-                    if (g.MeasureString(str1, new System.Drawing.Font(" 宋体 ", (float)0.9375, System.Drawing.FontStyle.Bold)).Width <= 16)
+                    if (g.MeasureString(str1, font).Width <= 16)
                     {
                         str1 += str[i];
                     }
@@ -2866,7 +2868,10 @@ namespace LaunchPad.ViewModel
         }
         public string InterceptDescriptionStr(string str)
         {
-            System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(new Bitmap(1, 1));
+            // The font, bitmap and graphics are released when the method returns.
+            using System.Drawing.Font font = new System.Drawing.Font(" 宋体 ", 0.9375f, System.Drawing.FontStyle.Bold);
+            using Bitmap measureBitmap = new Bitmap(1, 1);
+            using System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(measureBitmap);
             string newstr = string.Empty;//完整返回定义
             string str1 = string.Empty;
             string str2 = string.Empty;
@@ -2882,8 +2887,8 @@ namespace LaunchPad.ViewModel
                 for (int i = 0; i < str.Length; i++)
                 {
                     System.Drawing.SizeF sizeF =
-                        g.MeasureString(str1, new System.Drawing.Font(" 宋体 ", (float) 0.9375, System.Drawing.FontStyle.Bold));//计算单行宽度
-                    SizeF sizeF1 = g.MeasureString(str2, new System.Drawing.Font(" 宋体 ", (float) 0.9375, System.Drawing.FontStyle.Bold));
+                        g.MeasureString(str1, font);//计算单行宽度
+                    SizeF sizeF1 = g.MeasureString(str2, font);
                     // The width is measured before the next character is appended, so each line
                     // can overshoot its limit by one character.
                     if (sizeF.Width <= 22) //第一行
@@ -2897,7 +2902,7 @@ namespace LaunchPad.ViewModel
                 }
 
                 var bb =
-                    g.MeasureString(str2, new System.Drawing.Font(" 宋体 ", (float) 0.9375, System.Drawing.FontStyle.Bold));//计算单行宽度
+                    g.MeasureString(str2, font);//计算单行宽度
                 if (String.IsNullOrEmpty(str2))
                 {
                     newstr = str1;
