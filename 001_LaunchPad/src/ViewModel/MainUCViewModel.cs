@@ -1316,11 +1316,11 @@ namespace LaunchPad.ViewModel
                         return;
                     }
 
-                    GroupOwnerName = "创建人：" + talkInfo.Creator.NickName;
+                    GroupOwnerName = "创建人：" + talkInfo.Creator?.NickName;
                     GroupDescribe = talkInfo.Description;
                     GroupCreatetime = Convert.ToDateTime(talkInfo.CreationTime).ToString("d");
                     UserName = talkInfo.Name;
-                    IsOwner = talkInfo.Creator.UserId == Model.UserLogined.UserID;
+                    IsOwner = talkInfo.Creator?.UserId == Model.UserLogined.UserID;
                     // This must come after UserName is set above. The UserName getter shows the
                     // input area again, which would undo a collapse made before it.
                     if (talkInfo.GroupState == "Closed")
