@@ -110,12 +110,12 @@ namespace LaunchPad.Tests
             await SignIn("zoe");
             await Api.JoinInGroupAsync(group.Id);
 
-            var refused = Api.DeleteMessageAsync(own.Id);
+            var refused = Api.DeleteMessage(own.Id);
             await SignIn("yan");
             await SocketService.BuildConnection();
             var revoked = new TaskCompletionSource<MessageModel>();
             SocketService.OnMessageRovoked(m => revoked.TrySetResult(m));
-            var done = Api.DeleteMessageAsync(own.Id);
+            var done = Api.DeleteMessage(own.Id);
 
             Assert.False(string.IsNullOrEmpty(refused.ErrorMessage.Message));
             Assert.Null(done.ErrorMessage);

@@ -95,7 +95,7 @@ namespace LaunchPad.Interface
             // HTTP with the authorized client.
             if (!File.Exists(url))
             {
-                return (Stream)await _client.GetStreamAsync(url);
+                return await _client.GetStreamAsync(url);
             }
             // The file is copied into memory so its handle is closed before returning. Seek places
             // the caller at the first byte.
@@ -177,9 +177,9 @@ namespace LaunchPad.Interface
 
                 // Only a success replaces CurrentUser; an error status leaves it as it was and
                 // returns an empty model.
-                HttpResponseMessage client = await _client.GetAsync(currentuserurl);
-                client.EnsureSuccessStatusCode();
-                string result = await client.Content.ReadAsStringAsync();
+                HttpResponseMessage response = await _client.GetAsync(currentuserurl);
+                response.EnsureSuccessStatusCode();
+                string result = await response.Content.ReadAsStringAsync();
                 userinfomodel = JsonConvert.DeserializeObject<UserDataModel>(result);
                 CurrentUser = userinfomodel;
             }
@@ -218,8 +218,8 @@ namespace LaunchPad.Interface
                 var result = reader.ReadToEnd();
                 var infos = JsonConvert.DeserializeObject<GroupUsersModel>(result);
 
-                // Because of `as`, users is null whenever Items is not a List<UserDataModel>.
-                users = infos.Items as List<UserDataModel>;
+                // users is null when the answer has no Items.
+                users = infos.Items;
 
                 reader.Close();
                 response.Close();
@@ -257,9 +257,9 @@ namespace LaunchPad.Interface
                 // buffered before decoding.
                 while (true)
                 {
-                    var resource = stream.Read(byteArray, 0, 1024);
-                    if (resource == 0) break;
-                    ms.Write(byteArray, 0, resource);
+                    var readCount = stream.Read(byteArray, 0, 1024);
+                    if (readCount == 0) break;
+                    ms.Write(byteArray, 0, readCount);
                 }
 
                 //Seek the stream to 0.
@@ -326,12 +326,12 @@ namespace LaunchPad.Interface
 
                 string param = strWriter.ToString();
                 var temp = MainURL + "/api/DiscussionGroup/UserGroupList";
-                var result1 = await _client.PostAsync(temp, new StringContent(param, Encoding.UTF8, "application/json"));
-                var ret = await result1.Content.ReadAsStringAsync();
+                var result = await _client.PostAsync(temp, new StringContent(param, Encoding.UTF8, "application/json"));
+                var ret = await result.Content.ReadAsStringAsync();
 
                 // On failure this returns an empty model, while GetMyProjectsAsync2 returns null
                 // in the same case.
-                if (!result1.IsSuccessStatusCode)
+                if (!result.IsSuccessStatusCode)
                 {
                     return projects;
                 }
@@ -349,16 +349,16 @@ namespace LaunchPad.Interface
         {
             // This starts as null, so callers must check for null after a failed status or an
             // exception.
-            var projects = (GroupListModel)null;
+            GroupListModel projects = null;
             try
             {
                 var jsonString = JsonConvert.SerializeObject(searchModel);
 
                 var temp = MainURL + "/api/DiscussionGroup/UserGroupList";
-                var result1 = await _client.PostAsync(temp, new StringContent(jsonString, Encoding.UTF8, "application/json"));
-                string ret = await result1.Content.ReadAsStringAsync();
+                var result = await _client.PostAsync(temp, new StringContent(jsonString, Encoding.UTF8, "application/json"));
+                string ret = await result.Content.ReadAsStringAsync();
 
-                if (!result1.IsSuccessStatusCode)
+                if (!result.IsSuccessStatusCode)
                 {
                     return projects;
                 }
@@ -384,7 +384,7 @@ namespace LaunchPad.Interface
                       new JsonSerializerSettings
                       {
                           NullValueHandling = NullValueHandling.Ignore
-                      }).ToString();
+                      });
 
                 var temp = MainURL + "/api/DiscussionGroup";
 
@@ -476,7 +476,7 @@ namespace LaunchPad.Interface
                        new JsonSerializerSettings
                        {
                            NullValueHandling = NullValueHandling.Ignore
-                       }).ToString();
+                       });
 
                 var temp = MainURL + "/api/DiscussionGroup" + "/" + model.Id;
                 var res = await _client.PutAsync(temp, new StringContent(param, Encoding.UTF8, "application/json"));
@@ -505,7 +505,7 @@ namespace LaunchPad.Interface
 
         public GroupUsersModel GetProjectMembers(string projectid)
         {
-            var temp = new GroupUsersModel();
+            var members = new GroupUsersModel();
             try
             {
                 HttpWebRequest myRequest = (HttpWebRequest)WebRequest.Create(MainURL + "/api/DiscussionGroup/GroupUsers/" + projectid);
@@ -515,7 +515,7 @@ namespace LaunchPad.Interface
                 HttpWebResponse response = (HttpWebResponse)myRequest.GetResponse();
                 StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.UTF8);
                 var result = reader.ReadToEnd();
-                temp = JsonConvert.DeserializeObject<GroupUsersModel>(result);
+                members = JsonConvert.DeserializeObject<GroupUsersModel>(result);
 
                 reader.Close();
                 response.Close();
@@ -524,7 +524,7 @@ namespace LaunchPad.Interface
             {
                 ex.ToString();
             }
-            return temp;
+            return members;
         }
 
         public async Task<GroupUsersModel> GetProjectMembersAsync2(string projectid)
@@ -574,7 +574,7 @@ namespace LaunchPad.Interface
 
         public async Task<UserJoinInModel> JoinInGroupAsync(string groupId)
         {
-            var deletemodel = new UserJoinInModel();
+            var joinmodel = new UserJoinInModel();
             try
             {
                 var temp = MainURL + "/api/DiscussionGroup/Join/" + groupId;
@@ -585,36 +585,36 @@ namespace LaunchPad.Interface
                 if (result.StatusCode == HttpStatusCode.Forbidden)
                 {
                     ErrorModel error = JsonConvert.DeserializeObject<UserJoinErrorModel>(ret).Error;
-                    deletemodel.ErrorMessage = error;
-                    return deletemodel;
+                    joinmodel.ErrorMessage = error;
+                    return joinmodel;
                 }
                 if(result.StatusCode == HttpStatusCode.NotFound)
                 {
                     ErrorModel error = new ErrorModel();
                     error.Message = "该讨论已删除";
-                    deletemodel.ErrorMessage = error;
-                    return deletemodel;
+                    joinmodel.ErrorMessage = error;
+                    return joinmodel;
                 }
                 else
                 {
                     if (!result.IsSuccessStatusCode)
                     {
-                        return deletemodel;
+                        return joinmodel;
                     }
                 }
 
-                deletemodel = JsonConvert.DeserializeObject<UserJoinInModel>(ret);
+                joinmodel = JsonConvert.DeserializeObject<UserJoinInModel>(ret);
             }
             catch (Exception ex)
             {
                 ex.ToString();
             }
-            return deletemodel;
+            return joinmodel;
         }
 
         public async Task<GroupCloseModel> CloseGroupAsync(string groupId)
         {
-            var deletemodel = new GroupCloseModel();
+            var closemodel = new GroupCloseModel();
             try
             {
                 var temp = MainURL + "/api/DiscussionGroup/Close/" + groupId;
@@ -627,22 +627,22 @@ namespace LaunchPad.Interface
                 if (result.StatusCode == HttpStatusCode.Forbidden)
                 {
                     ErrorModel error = JsonConvert.DeserializeObject<UserJoinErrorModel>(ret).Error;
-                    deletemodel.ErrorMessage = error;
-                    return deletemodel;
+                    closemodel.ErrorMessage = error;
+                    return closemodel;
                 }
 
-                deletemodel = JsonConvert.DeserializeObject<GroupCloseModel>(ret);
+                closemodel = JsonConvert.DeserializeObject<GroupCloseModel>(ret);
             }
             catch (Exception ex)
             {
                
             }
-            return deletemodel;
+            return closemodel;
         }
 
         public UserQuitModel QuitGroup(string groupId)
         {
-            var removemodel = new UserQuitModel();
+            var quitmodel = new UserQuitModel();
             try
             {
                 HttpWebRequest myRequest = (HttpWebRequest)WebRequest.Create(MainURL + "/api/DiscussionGroup/Quit/" + groupId);
@@ -651,7 +651,7 @@ namespace LaunchPad.Interface
                 AddRequestHeader(myRequest);
                 HttpWebResponse response = (HttpWebResponse)myRequest.GetResponse();
                 StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.UTF8);
-                removemodel = JsonConvert.DeserializeObject<UserQuitModel>(reader.ReadToEnd());
+                quitmodel = JsonConvert.DeserializeObject<UserQuitModel>(reader.ReadToEnd());
 
                 reader.Close();
                 response.Close();
@@ -660,7 +660,7 @@ namespace LaunchPad.Interface
             {
                
             }
-            return removemodel;
+            return quitmodel;
         }
 
         public async Task<GroupDeleteModel> DeleteGroupAsync(string groupId)
@@ -747,7 +747,7 @@ namespace LaunchPad.Interface
                      new JsonSerializerSettings
                      {
                          NullValueHandling = NullValueHandling.Ignore
-                     }).ToString();
+                     });
 
                 HttpWebRequest myRequest = (HttpWebRequest)WebRequest.Create(MainURL + "/api/Messages");
                 myRequest.Method = "Post";
@@ -784,7 +784,7 @@ namespace LaunchPad.Interface
                       new JsonSerializerSettings
                       {
                           NullValueHandling = NullValueHandling.Ignore
-                      }).ToString();
+                      });
                 var temp = MainURL + "/api/Messages";
 
                 var res = await _client.PostAsync(temp, new StringContent(param, Encoding.UTF8, "application/json"));
@@ -818,7 +818,7 @@ namespace LaunchPad.Interface
                        new JsonSerializerSettings
                        {
                            NullValueHandling = NullValueHandling.Ignore
-                       }).ToString();
+                       });
 
                 HttpWebRequest myRequest = (HttpWebRequest)WebRequest.Create(MainURL + "/api/Messages" + "/" + model.Id);
                 myRequest.Method = "Put";
@@ -849,10 +849,10 @@ namespace LaunchPad.Interface
         }
 
         /// <summary>
-        /// This method is synchronous despite its name and blocks on .Result. On success the model
+        /// This method is synchronous and blocks on .Result. On success the model
         /// holds only default values; on 403 it carries the server's error.
         /// </summary>
-        public MessageModel DeleteMessageAsync(string messageId)
+        public MessageModel DeleteMessage(string messageId)
         {
             var deletemodel = new MessageModel();
             try
@@ -877,14 +877,14 @@ namespace LaunchPad.Interface
 
         public UserTagsModel UserTagCreate(UserTagsModel model)
         {
-            var talkmodel = new UserTagsModel();
+            var tagmodel = new UserTagsModel();
             try
             {
                 string param = JsonConvert.SerializeObject(model,
                      new JsonSerializerSettings
                      {
                          NullValueHandling = NullValueHandling.Ignore
-                     }).ToString();
+                     });
 
                 HttpWebRequest myRequest = (HttpWebRequest)WebRequest.Create(MainURL + "/api/UserGroupTags");
                 myRequest.Method = "Post";
@@ -897,7 +897,7 @@ namespace LaunchPad.Interface
 
                 HttpWebResponse response = (HttpWebResponse)myRequest.GetResponse();
                 StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.UTF8);
-                talkmodel = JsonConvert.DeserializeObject<UserTagsModel>(reader.ReadToEnd());
+                tagmodel = JsonConvert.DeserializeObject<UserTagsModel>(reader.ReadToEnd());
 
                 reqStream.Close();
                 response.Close();
@@ -907,7 +907,7 @@ namespace LaunchPad.Interface
                 ex.ToString();
             }
 
-            return talkmodel;
+            return tagmodel;
         }
 
         public async Task UserTagDelete(long tagid)
@@ -930,7 +930,7 @@ namespace LaunchPad.Interface
         }
         public List<UserTagsModel> GetMyTags()
         {
-            var talkmodel = new List<UserTagsModel>();
+            var tags = new List<UserTagsModel>();
             try
             {
                 HttpWebRequest myRequest = (HttpWebRequest)WebRequest.Create(MainURL + "/api/UserGroupTags/UserTags");
@@ -939,7 +939,7 @@ namespace LaunchPad.Interface
                 HttpWebResponse response = (HttpWebResponse)myRequest.GetResponse();
                 StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.UTF8);
                 string result = reader.ReadToEnd();
-                talkmodel = JsonConvert.DeserializeObject<List<UserTagsModel>>(result);
+                tags = JsonConvert.DeserializeObject<List<UserTagsModel>>(result);
                 reader.Close();
                 response.Close();
             }
@@ -948,7 +948,7 @@ namespace LaunchPad.Interface
                 ex.ToString();
             }
 
-            return talkmodel;
+            return tags;
         }
 
         public UserTagsModel GetTagsById(int id)
@@ -1049,7 +1049,7 @@ namespace LaunchPad.Interface
             if (string.IsNullOrWhiteSpace(objectKey))
                 return null;
 
-            string returnXml = string.Empty;
+            string accessUrl = string.Empty;
             try
             {
 
@@ -1058,7 +1058,7 @@ namespace LaunchPad.Interface
                 AddRequestHeader(myRequest);
                 HttpWebResponse response = (HttpWebResponse)myRequest.GetResponse();
                 StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.UTF8);
-                returnXml = reader.ReadToEnd();
+                accessUrl = reader.ReadToEnd();
 
                 reader.Close();
                 response.Close();
@@ -1068,7 +1068,7 @@ namespace LaunchPad.Interface
             {
             }
 
-            return returnXml;
+            return accessUrl;
         }
 
         public async Task<string> GetFileOssPathAsync(string objectKey)
@@ -1076,7 +1076,7 @@ namespace LaunchPad.Interface
             if (string.IsNullOrWhiteSpace(objectKey))
                 return null;
 
-            string returnXml = string.Empty;
+            string accessUrl = string.Empty;
             try
             {
 
@@ -1095,7 +1095,7 @@ namespace LaunchPad.Interface
 
             }
 
-            return returnXml;
+            return accessUrl;
         }
 
         public async Task<string> GetDwgFileViewTokenAsync(string id)
@@ -1146,7 +1146,7 @@ namespace LaunchPad.Interface
 
         public string GetAccessUrl(string filepath)
         {
-            string returnXml = string.Empty;
+            string accessUrl = string.Empty;
             try
             {
 
@@ -1156,7 +1156,7 @@ namespace LaunchPad.Interface
                 AddRequestHeader(myRequest);
                 HttpWebResponse response = (HttpWebResponse)myRequest.GetResponse();
                 StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.UTF8);
-                returnXml = reader.ReadToEnd();
+                accessUrl = reader.ReadToEnd();
 
                 reader.Close();
                 response.Close();
@@ -1167,7 +1167,7 @@ namespace LaunchPad.Interface
                 ex.ToString();
             }
 
-            return returnXml;
+            return accessUrl;
         }
         public FileAccessModel GetUploadPolicy(string filename, bool istemp)
         {
@@ -1319,7 +1319,7 @@ namespace LaunchPad.Interface
                         // Chunks are 1,024,000 bytes (1000 × 1024). A 3,000,000-byte file needs at
                         // least three reads, and more if Read returns fewer bytes than asked.
                         int size = 1024000;
-                        byte[] totalbytes = new byte[size];
+                        byte[] buffer = new byte[size];
 
                         var temptime = DateTime.Now.Second;
 
@@ -1328,7 +1328,7 @@ namespace LaunchPad.Interface
 
                         while (true)
                         {
-                            int Count = httpClientStream.Read(totalbytes, 0, size);
+                            int Count = httpClientStream.Read(buffer, 0, size);
                             if (Count == 0)
                             {
                                 break;
@@ -1339,7 +1339,7 @@ namespace LaunchPad.Interface
                             using (FileStream fs1 = new FileStream(Localmidpath, FileMode.Append,
                                                         FileAccess.Write))
                             {
-                                fs1.Write(totalbytes, 0, Count);
+                                fs1.Write(buffer, 0, Count);
                             }
                         }
                         var myfile = new System.IO.FileInfo(Localmidpath);
@@ -1361,13 +1361,13 @@ namespace LaunchPad.Interface
         #endregion
 
         #region UploadFileHelpMethod
-        private async Task<FileUploadPolicy> GetFileUploadPolicyAsync(string fileNameX)
+        private async Task<FileUploadPolicy> GetFileUploadPolicyAsync(string fileName)
         {
-            if (string.IsNullOrWhiteSpace(fileNameX))
+            if (string.IsNullOrWhiteSpace(fileName))
                 return null;
 
             // isTemp is always true on this path.
-            var temp = FileURL + "/api/file/upload-policy" + "?" + "fileName=" + Uri.EscapeDataString(fileNameX) + "&" + "isTemp=true";
+            var temp = FileURL + "/api/file/upload-policy" + "?" + "fileName=" + Uri.EscapeDataString(fileName) + "&" + "isTemp=true";
 
             var res = await _client.GetAsync(temp);
 

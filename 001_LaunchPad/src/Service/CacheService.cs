@@ -16,9 +16,9 @@ namespace LaunchPad.Service
         private static Dictionary<string, BitmapSource> UserImageCache = new Dictionary<string, BitmapSource>();
         private static Dictionary<string, List<UserDataModel>> GroupUsersCache = new Dictionary<string, List<UserDataModel>>();
         
-        private static readonly object obj = new object();
-        private static readonly object obj2 = new object();
-        private static readonly object obj3 = new object();
+        private static readonly object ossFileCacheLock = new object();
+        private static readonly object userImageCacheLock = new object();
+        private static readonly object groupUsersCacheLock = new object();
         public static BitmapImage GetFromOssFileCache(string key)
         {
             // A null key gives null; unlike the setter, a blank key is still looked up.
@@ -26,7 +26,7 @@ namespace LaunchPad.Service
             {
                 return null;
             }
-            lock (obj)
+            lock (ossFileCacheLock)
             {
                 if (OssFileCache.ContainsKey(key))
                 {
@@ -46,7 +46,7 @@ namespace LaunchPad.Service
             {
                 return;
             }
-            lock (obj)
+            lock (ossFileCacheLock)
             {
                 if (OssFileCache.ContainsKey(key))
                 {
@@ -79,7 +79,7 @@ namespace LaunchPad.Service
         /// </summary>
         internal static void RemoveFromGroupUsersCache(string groupId, string userId)
         {
-            lock (obj3)
+            lock (groupUsersCacheLock)
             {
                 if (GroupUsersCache.ContainsKey(groupId))
                 {
@@ -102,7 +102,7 @@ namespace LaunchPad.Service
             {
                 return null;
             }
-            lock (obj2)
+            lock (userImageCacheLock)
             {
                 if (UserImageCache.ContainsKey(key))
                 {
@@ -122,7 +122,7 @@ namespace LaunchPad.Service
             {
                 return;
             }
-            lock (obj2)
+            lock (userImageCacheLock)
             {
                 if (UserImageCache.ContainsKey(key))
                 {
@@ -141,7 +141,7 @@ namespace LaunchPad.Service
         /// </summary>
         public static List<UserDataModel> GetFromGroupUsersCache(string key)
         {
-            lock (obj3)
+            lock (groupUsersCacheLock)
             {
                 if (GroupUsersCache.ContainsKey(key))
                 {
@@ -161,7 +161,7 @@ namespace LaunchPad.Service
 
             if (user == null) return;
 
-            lock (obj3)
+            lock (groupUsersCacheLock)
             {
                 if (GroupUsersCache.ContainsKey(key))
                 {
@@ -190,7 +190,7 @@ namespace LaunchPad.Service
 
             if (users == null) return;
 
-            lock (obj3)
+            lock (groupUsersCacheLock)
             {
                 GroupUsersCache[key] = users;
             }

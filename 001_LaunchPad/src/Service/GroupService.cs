@@ -29,7 +29,7 @@ namespace LaunchPad.Service
             var users= CacheService.GetFromGroupUsersCache(groupid);
             if (users != null) return users;
 
-            var result =await apiInterface.GetProjectMembersAsync2(groupid.ToString());
+            var result =await apiInterface.GetProjectMembersAsync2(groupid);
             CacheService.SetToGroupUsersCache(groupid, result.Items);
             return result.Items;
         }
@@ -159,7 +159,7 @@ namespace LaunchPad.Service
         /// </summary>
         public async Task<List<GroupModel>> GetSelfGroups()
         {
-            return GroupCache.Where(c => c.Creator != null && c.Creator.UserId == UserLogined.UserID).OrderByDescending(c => c.LastModificationTime).ToList(); ;
+            return GroupCache.Where(c => c.Creator != null && c.Creator.UserId == UserLogined.UserID).OrderByDescending(c => c.LastModificationTime).ToList();
 
         }
 
@@ -174,7 +174,7 @@ namespace LaunchPad.Service
         /// </summary>
         public List<GroupModel> SearchGroups(string searchStr)
         {
-            return GroupCache.Where(c => c.Name.Contains(searchStr)).OrderByDescending(c => c.LastModificationTime).ToList(); ;
+            return GroupCache.Where(c => c.Name.Contains(searchStr)).OrderByDescending(c => c.LastModificationTime).ToList();
         }
 
         internal void UpdateGroup(string groupId)

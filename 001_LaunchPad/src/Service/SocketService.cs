@@ -60,53 +60,53 @@ namespace LaunchPad.Service
         {
             // Requires BuildConnection first, or hubConnection is null. Every call adds another
             // handler, so subscribing twice invokes the action twice.
-            hubConnection.On<object>("GroupCreated", prj => action.Invoke(DeserializeObject<GroupModel>(prj)));
+            hubConnection.On<object>("GroupCreated", payload => action.Invoke(DeserializeObject<GroupModel>(payload)));
         }
         public static void OnGroupUpdated(Action<GroupModel> action)
         {
-            hubConnection.On<object>("GroupUpdated", prj => action.Invoke(DeserializeObject<GroupModel>(prj)));
+            hubConnection.On<object>("GroupUpdated", payload => action.Invoke(DeserializeObject<GroupModel>(payload)));
         }
         public static void OnGroupClosed(Action<GroupModel> action)
         {
-            hubConnection.On<object>("GroupClosed", prj => action.Invoke(DeserializeObject<GroupModel>(prj)));
+            hubConnection.On<object>("GroupClosed", payload => action.Invoke(DeserializeObject<GroupModel>(payload)));
         }
         public static void OnGroupDeleted(Action<GroupModel> action)
         {
-            hubConnection.On<object>("GroupDeleted", prj => action.Invoke(DeserializeObject<GroupModel>(prj)));
+            hubConnection.On<object>("GroupDeleted", payload => action.Invoke(DeserializeObject<GroupModel>(payload)));
         }
         public static void OnGroupJoined(Action<GroupUserJoinModel> action)
         {
-            hubConnection.On<object>("GroupJoined", prj => action.Invoke(DeserializeObject<GroupUserJoinModel>(prj)));
+            hubConnection.On<object>("GroupJoined", payload => action.Invoke(DeserializeObject<GroupUserJoinModel>(payload)));
         }
         public static void OnGroupQuited(Action<UserQuitModel> action)
         {
-            hubConnection.On<object>("GroupQuited", prj => action.Invoke(DeserializeObject<UserQuitModel>(prj)));
+            hubConnection.On<object>("GroupQuited", payload => action.Invoke(DeserializeObject<UserQuitModel>(payload)));
         }
         public static void OnGroupUserRemoved(Action<UserRemoveModel> action)
         {
-            hubConnection.On<object>("GroupUserRemoved", prj => action.Invoke(DeserializeObject<UserRemoveModel>(prj)));
+            hubConnection.On<object>("GroupUserRemoved", payload => action.Invoke(DeserializeObject<UserRemoveModel>(payload)));
         }
         public static void OnMessageCreated(Action<MessageModel> action)
         {
-            hubConnection.On<object>("MessageCreated", prj => action.Invoke(DeserializeObject<MessageModel>(prj)));
+            hubConnection.On<object>("MessageCreated", payload => action.Invoke(DeserializeObject<MessageModel>(payload)));
         }
         public static void OnMessageUpdated(Action<MessageModel> action)
         {
-            hubConnection.On<object>("MessageUpdated", prj => action.Invoke(DeserializeObject<MessageModel>(prj)));
+            hubConnection.On<object>("MessageUpdated", payload => action.Invoke(DeserializeObject<MessageModel>(payload)));
         }
         public static void OnMessageRovoked(Action<MessageModel> action)
         {
             // Subscribes to the hub method "MessageRevoked"; that string, not this method's name,
             // must match the server.
-            hubConnection.On<object>("MessageRevoked", prj => action.Invoke(DeserializeObject<MessageModel>(prj)));
+            hubConnection.On<object>("MessageRevoked", payload => action.Invoke(DeserializeObject<MessageModel>(payload)));
         }
         public static void OnGroupFileTransformed(Action<GroupTransformFileModel> action)
         {
-            hubConnection.On<object>("GroupFileTransformed", prj => action.Invoke(DeserializeObject<GroupTransformFileModel>(prj)));
+            hubConnection.On<object>("GroupFileTransformed", payload => action.Invoke(DeserializeObject<GroupTransformFileModel>(payload)));
         }
         public static void OnMessageFileTransformed(Action<MessageTransformFileModel> action)
         {
-            hubConnection.On<object>("MessageFileTransformed", prj => action.Invoke(DeserializeObject<MessageTransformFileModel>(prj)));
+            hubConnection.On<object>("MessageFileTransformed", payload => action.Invoke(DeserializeObject<MessageTransformFileModel>(payload)));
         }
         #endregion
 

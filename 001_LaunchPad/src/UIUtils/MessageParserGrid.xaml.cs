@@ -655,7 +655,7 @@ namespace LaunchPad.UIUtils
             if (MainUCViewModel.MinDiff(this.MeDocumentX.CreationTime, DateTime.Now) <= 2)
             {
                 // 删除调用service
-                MyServiceProvider.GetService<Interface.ApiInterface>().DeleteMessageAsync(MeDocumentX.Id);
+                MyServiceProvider.GetService<Interface.ApiInterface>().DeleteMessage(MeDocumentX.Id);
             }
             else
             {
