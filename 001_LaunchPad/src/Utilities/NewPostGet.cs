@@ -73,7 +73,7 @@ namespace LaunchPad.Utilities
             // Deserializing to Object yields a JSON object whose members enumerate as name/value
             // pairs, and the dynamic loop below relies on that. A response body that is not a JSON
             // object makes that loop fail at run time.
-            dynamic listobj = JsonConvert.DeserializeObject<Object>(strs);
+            dynamic loginJson = JsonConvert.DeserializeObject<Object>(strs);
             reqStream.Close();
             response1.Close();
             LoginResult myresult = LoginResult.ParseResult(strs);
@@ -101,7 +101,7 @@ namespace LaunchPad.Utilities
             // is what makes the rest of the session work. It reads the "Token" property straight
             // from the raw JSON body, apart from the LoginResult copy stored in AppSession. If the
             // body has no such property, Mytokken keeps whatever value it held before.
-            foreach (var item in listobj)
+            foreach (var item in loginJson)
             {
                 if (item.Name == "Token")
                 {
@@ -356,7 +356,7 @@ namespace LaunchPad.Utilities
                 }
                 catch (Exception ex)
                 {
-                    Console.WriteLine(ex.Message.ToString());
+                    Console.WriteLine(ex.Message);
                 }
                 finally
                 {
@@ -371,13 +371,13 @@ namespace LaunchPad.Utilities
             }
         }
 
-        #region 获取图片方法 相关附件下load 用restharp 来做
+        #region 获取图片方法 相关附件下load 用 RestSharp 来做
         /// <summary>
         /// Fetches an attachment through RestSharp and decodes it as an image.
         /// </summary>
         public static BitmapImage GetPic(string groupId, string attachmentId)
         {
-            BitmapImage defaultTouxiang = new BitmapImage();
+            BitmapImage emptyImage = new BitmapImage();
 
             try
             {
@@ -396,7 +396,7 @@ namespace LaunchPad.Utilities
                     // A failed response gives the caller an uninitialized BitmapImage, not null. A
                     // successful body that does not decode makes ByteArrayToBitmapImage return
                     // null, so callers must handle both cases.
-                    return defaultTouxiang;
+                    return emptyImage;
                 }
 
                 return ByteArrayToBitmapImage(result);
@@ -406,7 +406,7 @@ namespace LaunchPad.Utilities
                 ex.ToString();
             }
 
-            return defaultTouxiang;
+            return emptyImage;
         }
         #region byte转image
 
@@ -572,7 +572,7 @@ namespace LaunchPad.Utilities
         /// </summary>
         public static BitmapImage GetWechatShareQrcode(string groupid)
         {
-            BitmapImage defaultTouxiang = new BitmapImage();
+            BitmapImage qrcode = new BitmapImage();
 
             try
             {
@@ -587,7 +587,7 @@ namespace LaunchPad.Utilities
                 var response2 = (HttpWebResponse)request2.GetResponse();
 
                 var stream2 = response2.GetResponseStream();
-                #region 方法1获取图片
+                #region 读取二维码图片
                 MemoryStream ms = new MemoryStream();
                 byte[] buffer = new byte[1024];
                 // The response is copied into memory 1024 bytes at a time until Read returns 0,
@@ -609,9 +609,9 @@ namespace LaunchPad.Utilities
                 // Writing the copy leaves the position at the end of the stream. Without rewinding
                 // to 0, the decoder would find no data to read.
                 ms.Seek(0, SeekOrigin.Begin);
-                defaultTouxiang.BeginInit();
-                defaultTouxiang.StreamSource = ms;
-                defaultTouxiang.EndInit();
+                qrcode.BeginInit();
+                qrcode.StreamSource = ms;
+                qrcode.EndInit();
                 #endregion
 
                 response2.Close();
@@ -622,7 +622,7 @@ namespace LaunchPad.Utilities
             }
             // A WebException leaves the uninitialized BitmapImage to return. A body that is not an
             // image makes EndInit throw, and this method does not catch that.
-            return defaultTouxiang;
+            return qrcode;
         }
 
         #endregion
@@ -1258,7 +1258,7 @@ namespace LaunchPad.Utilities
                 var json1 = JsonConvert.SerializeObject(model, new JsonSerializerSettings
                 {
                     NullValueHandling = NullValueHandling.Ignore
-                }).ToString();
+                });
                 string uRl = GlobalVariable.serviceadress + "/api/ProjectTalkMessage/Create";
 
 
@@ -1300,7 +1300,7 @@ namespace LaunchPad.Utilities
                 var json1 = JsonConvert.SerializeObject(model, new JsonSerializerSettings
                 {
                     NullValueHandling = NullValueHandling.Ignore
-                }).ToString(); 
+                }); 
                 string uRl = GlobalVariable.serviceadress + "/api/ProjectTalkMessage/Edit";
                 var request = (HttpWebRequest)WebRequest.Create(uRl);
                 request.Method = "Post";
@@ -1373,7 +1373,7 @@ namespace LaunchPad.Utilities
                 var json1 = JsonConvert.SerializeObject(model, new JsonSerializerSettings
                 {
                     NullValueHandling = NullValueHandling.Ignore
-                }).ToString();
+                });
                 string uRl = GlobalVariable.serviceadress + "/api/ProjectTalkGroup/Remark";
 
                 var request = (HttpWebRequest)WebRequest.Create(uRl);
@@ -1417,7 +1417,7 @@ namespace LaunchPad.Utilities
                 var json1 = JsonConvert.SerializeObject(model, new JsonSerializerSettings
                 {
                     NullValueHandling = NullValueHandling.Ignore
-                }).ToString();
+                });
                 string uRl = GlobalVariable.serviceadress + "/api/ProjectTalkGroup/SwitchWeixinNofify";
 
                 var request = (HttpWebRequest)WebRequest.Create(uRl);
@@ -1458,7 +1458,7 @@ namespace LaunchPad.Utilities
                 var json1 = JsonConvert.SerializeObject(model, new JsonSerializerSettings
                 {
                     NullValueHandling = NullValueHandling.Ignore
-                }).ToString();
+                });
                 string uRl = GlobalVariable.serviceadress + "/api/UserTag/Create";
 
                 var request = (HttpWebRequest)WebRequest.Create(uRl);
@@ -1495,17 +1495,17 @@ namespace LaunchPad.Utilities
         #endregion
         #region 删除标签
 
-        public static void UserTagDelete(long model)
+        public static void UserTagDelete(long tagId)
         {
             try
             {
                 // The body is the bare number, so tag id 42 posts "42". The same id also travels
                 // in the query string.
-                var json1 = JsonConvert.SerializeObject(model, new JsonSerializerSettings
+                var json1 = JsonConvert.SerializeObject(tagId, new JsonSerializerSettings
                 {
                     NullValueHandling = NullValueHandling.Ignore
-                }).ToString();
-                string uRl = GlobalVariable.serviceadress + "/api/UserTag/Delete?tagId="+model.ToString();
+                });
+                string uRl = GlobalVariable.serviceadress + "/api/UserTag/Delete?tagId="+tagId.ToString();
 
                 var request = (HttpWebRequest)WebRequest.Create(uRl);
                 request.Method = "Post";
@@ -1573,7 +1573,7 @@ namespace LaunchPad.Utilities
                 var json1 = JsonConvert.SerializeObject(model, new JsonSerializerSettings
                 {
                     NullValueHandling = NullValueHandling.Ignore
-                }).ToString();
+                });
                 string uRl = GlobalVariable.serviceadress + "/api/ProjectTalkGroup/Create";
 
                 var request = (HttpWebRequest)WebRequest.Create(uRl);
@@ -1614,7 +1614,7 @@ namespace LaunchPad.Utilities
                 var json1 = JsonConvert.SerializeObject(model, new JsonSerializerSettings
                 {
                     NullValueHandling = NullValueHandling.Ignore
-                }).ToString();
+                });
                 string uRl = GlobalVariable.serviceadress + "/api/ProjectTalkGroup/Update";
 
                 var request = (HttpWebRequest)WebRequest.Create(uRl);
