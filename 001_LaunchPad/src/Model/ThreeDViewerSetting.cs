@@ -23,11 +23,11 @@ namespace LaunchPad.Model
 
         public override bool Equals(object obj)
         {
-            ThreeDViewerSetting user = obj as ThreeDViewerSetting;
+            ThreeDViewerSetting other = obj as ThreeDViewerSetting;
 
             // Equality rests on Id alone, so settings with different keys but the same Id compare
             // equal.
-            return user != null && Id.Equals(user.Id);
+            return other != null && Id.Equals(other.Id);
 
         }
     }

@@ -107,7 +107,7 @@ namespace LaunchPad.Model
 
         private bool _isQuit;
         /// <summary>
-        /// 讨论未关闭时为 true
+        /// 讨论已关闭时为 true
         /// </summary>
         public bool IsQuit
         {

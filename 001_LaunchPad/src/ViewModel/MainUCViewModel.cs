@@ -41,7 +41,7 @@ namespace LaunchPad.ViewModel
 {
     public class MainUCViewModel : NotificationObject
     {
-        public MainUCViewModel(System.Windows.Controls.RichTextBox rtb, System.Windows.Controls.TextBlock textBlock)
+        public MainUCViewModel(System.Windows.Controls.RichTextBox rtb, System.Windows.Controls.TextBlock quoteTextBlock)
         {
             try
             {
@@ -59,7 +59,7 @@ namespace LaunchPad.ViewModel
 
                 Select_Contact_index = -1;
                 FirstVisibility = true;
-                IshastextBlock = textBlock;
+                this.quoteTextBlock = quoteTextBlock;
                 ChatRichTextBox = rtb;
                 IsSmallYu = true;
                 ChatListVisibility = false;
@@ -175,7 +175,7 @@ namespace LaunchPad.ViewModel
         public ProblemViewVM problemViewVM;
         private System.Windows.Controls.UserControl emojiList;
         public System.Windows.Controls.RichTextBox ChatRichTextBox;
-        private System.Windows.Controls.TextBlock IshastextBlock;
+        private System.Windows.Controls.TextBlock quoteTextBlock;
 
 
 
@@ -948,7 +948,7 @@ namespace LaunchPad.ViewModel
                         fI.hwnd = new WindowInteropHelper(MainWindow).Handle;                   //需要闪烁的窗口句柄
                         fI.uCount = 700;                                      //闪烁的次数
                         fI.dwTimeout = 500;                                 //闪烁的频度 毫秒
-                        fI.dwFlags = 2 | 4 | 8;                             //windows中定义的闪烁类型
+                        fI.dwFlags = PInvoke.FLASHW_TRAY | PInvoke.FLASHW_TIMERNOFG; //windows中定义的闪烁类型
                         PInvoke.FlashWindowEx(ref fI);
                     }
                 });
@@ -988,8 +988,7 @@ namespace LaunchPad.ViewModel
                     {
                         if (MessageList.Count != 0)
                         {
-                            ChatMsg chatmsg1 = new ChatMsg();
-                            ChatMsg chatms3 = new ChatMsg();
+                            ChatMsg timeSeparator = new ChatMsg();
 
                             //增加时间列
                             DateTime dt2 = MessageList.Last().AttachModel.CreationTime;
@@ -1004,21 +1003,21 @@ namespace LaunchPad.ViewModel
                             // inserts a "10:07" line.
                             if (mincount1 < 5 && count1 == 0)
                             {
-                                chatmsg1.TimeIsHide = false;
+                                timeSeparator.TimeIsHide = false;
                             }
                             else if (mincount1 > 5 && count1 == 0)
                             {
-                                chatmsg1.Everychattime = $"{res.CreationTime.ToString("t")}";
-                                chatmsg1.TimeIsHide = true;
-                                chatmsg1.StackPaneIsHide = false;
+                                timeSeparator.Everychattime = $"{res.CreationTime.ToString("t")}";
+                                timeSeparator.TimeIsHide = true;
+                                timeSeparator.StackPaneIsHide = false;
                             }
 
-                            if (chatmsg1.TimeIsHide)
+                            if (timeSeparator.TimeIsHide)
                             {
-                                chatmsg1.AttachModel = new MessageModel();
-                                chatmsg1.AttachModel.Content = chatmsg1.Everychattime;
-                                chatmsg1.AttachModel.MessageType = MessageType.OnlyDisplay;
-                                MessageList.Add(chatmsg1);
+                                timeSeparator.AttachModel = new MessageModel();
+                                timeSeparator.AttachModel.Content = timeSeparator.Everychattime;
+                                timeSeparator.AttachModel.MessageType = MessageType.OnlyDisplay;
+                                MessageList.Add(timeSeparator);
                             }
 
                         }
@@ -1058,33 +1057,33 @@ namespace LaunchPad.ViewModel
                 }
             });
 
-            SocketService.OnMessageUpdated(prj =>
+            SocketService.OnMessageUpdated(updatedMessage =>
             {
                 // Updates only matter for the open group. Messages of other groups are not held in
                 // memory.
-                if (prj.GroupId != Model.UserLogined.ProjectId)
+                if (updatedMessage.GroupId != Model.UserLogined.ProjectId)
                 {
                     return;
                 }
 
                 ChatMsg mes =
-                    MessageList.FirstOrDefault(c => (c.AttachModel.Id == prj.Id));
+                    MessageList.FirstOrDefault(c => (c.AttachModel.Id == updatedMessage.Id));
                 if (mes != null)
                 {
                     System.Windows.Application.Current.Dispatcher.Invoke(() =>
                     {
                         // The row keeps its place in the list and only its model is swapped.
-                        mes.AttachModel = prj;
+                        mes.AttachModel = updatedMessage;
                         OnChatListChanged(mes);
                     });
                 }
             });
 
-            SocketService.OnMessageRovoked(messomfo =>
+            SocketService.OnMessageRovoked(revokedMessage =>
             {
                 try
                 {
-                    ChatMsg chat = MessageList.FirstOrDefault(c => c.AttachModel.Id == messomfo.Id);
+                    ChatMsg chat = MessageList.FirstOrDefault(c => c.AttachModel.Id == revokedMessage.Id);
                     if (chat == null)
                     {
                         return;
@@ -1238,11 +1237,11 @@ namespace LaunchPad.ViewModel
                         Officialaccount gzhView = new Officialaccount();
                         gzhView.ShowDialog();
 
-                        GzhInfo Tokken = new GzhInfo()
+                        GzhInfo shownInfo = new GzhInfo()
                         {
                             Time = System.DateTime.Now
                         };
-                        string strJson = JsonConvert.SerializeObject(Tokken);
+                        string strJson = JsonConvert.SerializeObject(shownInfo);
                         System.IO.File.WriteAllText("GZH.json", strJson);
                     }
                 }
@@ -1293,16 +1292,14 @@ namespace LaunchPad.ViewModel
 
                 AllTags = new BindingList<TagInfos>();
 
-                if (Select_Contact_latest is WeChatUser WC)
+                if (Select_Contact_latest is WeChatUser)
                 {
                     // ProjectId is switched before the fetch. The Id check below and the history
                     // loaders all compare against it.
                     Model.UserLogined.ProjectId = wc.Projectid;
-                    // The view-level IsQuit is the inverse of the row's flag: true here means
-                    // sending is allowed. AddToChatList and OnGroupClosed set the row flag to true
-                    // for closed groups, so their view value is false and SendCommand does
-                    // nothing.
-                    IsQuit = !wc.IsQuit;
+                    // AddToChatList and OnGroupClosed set the row's IsQuit for closed groups, so
+                    // CanSend is false there and SendCommand does nothing.
+                    CanSend = !wc.IsQuit;
                     IsSmallYu = true;
                     MessageList.Clear();
                     wc.UnReadCount = "0";
@@ -1329,7 +1326,7 @@ namespace LaunchPad.ViewModel
                         ChatAreaVisible = Visibility.Collapsed;
                         ChatAreaHeight = 0;
                         IsOwner = false;
-                        IsQuit = false;
+                        CanSend = false;
                     }
 
                     RealGroupName = talkInfo.Name;
@@ -1524,7 +1521,6 @@ namespace LaunchPad.ViewModel
         {
             try
             {
-                List<string> allpath = new List<string>();
                 OpenFileDialog OpenFileDialog = new OpenFileDialog();
                 OpenFileDialog.Title = "打开";
                 OpenFileDialog.Filter = "图片文件|*.jpg;*.png;*.ico;*.jpeg";
@@ -1535,9 +1531,8 @@ namespace LaunchPad.ViewModel
                 {
                     return;
                 }
-                var fullpath = OpenFileDialog.FileNames;
                 int strcount = 0;
-                foreach (var path in fullpath)
+                foreach (var path in OpenFileDialog.FileNames)
                 {
                     // The limit of 5 applies per dialog, counting only files picked now. Picking 7
                     // inserts the first 5 and then shows the tip.
@@ -1546,9 +1541,8 @@ namespace LaunchPad.ViewModel
                         strcount++;
                         Tokken.FileCount++;
                         AllPics allPics = new AllPics();
-                        string imgpath = path;
-                        allPics.pic.Source = this.PicSource(imgpath);
-                        allPics.docname.Text = Path.GetFileName(imgpath);
+                        allPics.pic.Source = this.PicSource(path);
+                        allPics.docname.Text = Path.GetFileName(path);
                         InlineUIContainer inlineUIContainer = new InlineUIContainer(allPics, ChatRichTextBox.Selection.Start);
                         ChatRichTextBox.CaretPosition = inlineUIContainer.ElementEnd;
                         ChatRichTextBox.Focus();
@@ -1603,7 +1597,7 @@ namespace LaunchPad.ViewModel
                 imageFileStream = new FileStream(imageFileName, FileMode.Open, FileAccess.Read, FileShare.Read, bufferSize: 4096, useAsync: true);
                 imageBuffer = new byte[imageFileStream.Length];
                 imageFileStream.Seek(0, SeekOrigin.Begin);
-                int count = imageFileStream.Read(imageBuffer, 0, (int)imageFileStream.Length);
+                imageFileStream.Read(imageBuffer, 0, (int)imageFileStream.Length);
             }
             catch (Exception ex)
             {
@@ -1706,7 +1700,7 @@ namespace LaunchPad.ViewModel
                         {
                             // False for closed groups, because OnChatSelected sets this to the
                             // negation of the row's IsQuit.
-                            if (IsQuit == false)
+                            if (CanSend == false)
                             {
                                 return;
                             }
@@ -1733,8 +1727,8 @@ namespace LaunchPad.ViewModel
         public async void SendMyMessage()
         {
             // The reply target is read before the Tag is cleared below.
-            string tag = IshastextBlock.Tag?.ToString();
-            var strDown = MessageService.GetSendMessageFromRichTextBox2(ShowSendMessage);
+            string tag = quoteTextBlock.Tag?.ToString();
+            var messageParts = MessageService.GetSendMessageFromRichTextBox2(ShowSendMessage);
 
             // The "PC" marker in this temp id is what OnMessageCreated looks for to recognise the
             // server echo of a message sent from here. The two must stay in step.
@@ -1742,11 +1736,11 @@ namespace LaunchPad.ViewModel
 
             // The local echo is shown before the send completes and is replaced by the server's
             // model on success.
-            ChatMsg chatmsg2 = new ChatMsg();
-            chatmsg2.AttachModel = new MessageModel()
+            ChatMsg localEcho = new ChatMsg();
+            localEcho.AttachModel = new MessageModel()
             {
-                Content = strDown.Item2,
-                FileInfos = strDown.Item3,
+                Content = messageParts.Item2,
+                FileInfos = messageParts.Item3,
                 CreationTime = DateTime.Now,
                 Creator = ApiInterface.CurrentUser,
                 GroupId = Model.UserLogined.ProjectId,
@@ -1756,17 +1750,17 @@ namespace LaunchPad.ViewModel
 
             // Input is cleared before the await, so the user can type the next message while this
             // one is sending.
-            IshastextBlock.Tag = null;
+            quoteTextBlock.Tag = null;
             ShowSendMessage.Blocks.Clear();
             ReplayComment = string.Empty;
-            MessageList.Add(chatmsg2);
+            MessageList.Add(localEcho);
 
             OnChatListChanged(null);
            
-            MessageModel sd = new MessageModel()
+            MessageModel outgoingMessage = new MessageModel()
             {
-                Content = strDown.Item1,
-                FileInfos = strDown.Item3,
+                Content = messageParts.Item1,
+                FileInfos = messageParts.Item3,
                 CreationTime = DateTime.Now,
                 Creator = ApiInterface.CurrentUser,
                 GroupId = Model.UserLogined.ProjectId,
@@ -1778,22 +1772,22 @@ namespace LaunchPad.ViewModel
             // tag either way.
             if (ReplayVisilility == false)
             {
-                sd.ToReplyMessageId = null;
+                outgoingMessage.ToReplyMessageId = null;
             }
-            MessageModel prj = await MessageService.SendMessageAsync2(sd);
+            MessageModel sentMessage = await MessageService.SendMessageAsync2(outgoingMessage);
             
             this.ReplayVisilility = false;
 
             //替换临时消息
-            if (!String.IsNullOrEmpty(prj.Id))
+            if (!String.IsNullOrEmpty(sentMessage.Id))
             {
                 // On failure the echo stays as typed and the error text is shown as a tip.
-                chatmsg2.AttachModel = prj;
+                localEcho.AttachModel = sentMessage;
             }
-            else if (!String.IsNullOrEmpty(prj.ErrorMessage?.Message))
+            else if (!String.IsNullOrEmpty(sentMessage.ErrorMessage?.Message))
             {
 
-                Tip wc = new Tip(prj.ErrorMessage.Message);
+                Tip wc = new Tip(sentMessage.ErrorMessage.Message);
                 wc.ShowAndAutoClose();
             }
         }
@@ -1867,7 +1861,7 @@ namespace LaunchPad.ViewModel
 
         public string _CreateGroupTime;
         public string _RemarkName;
-        public bool _IsQuit;
+        public bool _CanSend;
         public string _ProMembers;
 
         public string CurrentProjectId;
@@ -1904,13 +1898,13 @@ namespace LaunchPad.ViewModel
             }
         }
 
-        public bool IsQuit
+        public bool CanSend
         {
-            get => _IsQuit;
+            get => _CanSend;
             set
             {
-                _IsQuit = value;
-                RaisePropertyChanged("IsQuit");
+                _CanSend = value;
+                RaisePropertyChanged("CanSend");
             }
         }
 
@@ -2051,7 +2045,7 @@ namespace LaunchPad.ViewModel
                 {
                     // An empty result from AESDecrypt is reported as a nonexistent invitation
                     // code.
-                    string guidtext = EncryptUtils.AESDecrypt(joinGroup.Guidtextbox.Text.ToString());
+                    string guidtext = EncryptUtils.AESDecrypt(joinGroup.Guidtextbox.Text);
                     if (guidtext != string.Empty)
                     {
                         UserJoinInModel model = await Interface.JoinInGroupAsync(guidtext);
@@ -2159,16 +2153,15 @@ namespace LaunchPad.ViewModel
                     return;
                 }
 
-                var fullpath = OpenFileDialog.FileNames;
-                foreach (var path in fullpath)
+                foreach (var path in OpenFileDialog.FileNames)
                 {
-                    string expandname = System.IO.Path.GetExtension(path);
+                    string extension = System.IO.Path.GetExtension(path);
                     // Uploads one file at a time, synchronously, before adding its entry.
-                    FileInfos fileInfo = NewPostGet.DashBoardFileUpload(Model.UserLogined.ProjectId, path.ToString());
+                    FileInfos fileInfo = NewPostGet.DashBoardFileUpload(Model.UserLogined.ProjectId, path);
 
                     ProjectTalkFileModel fileModel = new ProjectTalkFileModel();
                     // Case-sensitive, exact match: ".PNG" or ".jpeg" files get no thumbnail.
-                    if (expandname == ".png" || expandname == ".jpg")
+                    if (extension == ".png" || extension == ".jpg")
                     {
                         fileModel.ThumbnailUrl = MyBitmapUtils.Get(GlobalVariable.serviceadress + fileInfo.ThumbUrl, UriKind.Absolute);
                     }
@@ -2293,7 +2286,7 @@ namespace LaunchPad.ViewModel
                 if (info.Creator != null && info.Creator.UserId == UserLogined.UserID)
                 {
                     IsOwner = true;
-                    IsQuit = true;
+                    CanSend = true;
                 }
 
                 if (info.GroupState == "Closed")
@@ -2442,11 +2435,10 @@ namespace LaunchPad.ViewModel
                         }
 
                         BitmapSource img = screenshot.CaptureResult;
-                        System.Windows.Controls.Image image = new System.Windows.Controls.Image();
                         AllPics allPics = new AllPics();
-                        var imgpath = "图片已粘贴至" + DateTime.Now.ToString("f") + ".png";
+                        var pictureLabel = "图片已粘贴至" + DateTime.Now.ToString("f") + ".png";
                         allPics.pic.Source = img;
-                        allPics.docname.Text = imgpath;  
+                        allPics.docname.Text = pictureLabel;  
                         Tokken.FileCount++;
                         InlineUIContainer inlineUIContainer = new InlineUIContainer(allPics, ChatRichTextBox.Selection.Start);
                         ChatRichTextBox.CaretPosition = inlineUIContainer.ElementEnd;
@@ -2566,9 +2558,9 @@ namespace LaunchPad.ViewModel
         {
             try
             {
-                ChatMsg chatms3 = MessageList.FirstOrDefault();
+                ChatMsg firstRowBeforeLoad = MessageList.FirstOrDefault();
                 IsGroupFirstLoadMessage = false;
-                ishaahistorymessage = true;
+                hasMoreHistory = true;
                 // needLoad is turned off once history runs out and turned back on each time a
                 // group or XiaoYu is opened.
                 if (!needLoad)
@@ -2586,7 +2578,7 @@ namespace LaunchPad.ViewModel
                     // is opened again.
                     if (reslist.Count == 0)
                     {
-                        ishaahistorymessage = false;
+                        hasMoreHistory = false;
                         needLoad = false;
                         IsNewAdd = true;
                         return;
@@ -2597,7 +2589,7 @@ namespace LaunchPad.ViewModel
                     reslist = reslist.OrderByDescending(x => long.Parse(x.Id)).ToList();
                     
                     // The smallest id of this page is where the next page starts.
-                    topMessageId = reslist.Last().Id.ToString();
+                    topMessageId = reslist.Last().Id;
 
                     // Times are kept only within this call. No separator is placed between this
                     // page and the rows that were already on top.
@@ -2613,7 +2605,7 @@ namespace LaunchPad.ViewModel
                         }
 
                         ChatMsg chatmsg = new ChatMsg();
-                        ChatMsg chatms2 = new ChatMsg();
+                        ChatMsg timeSeparator = new ChatMsg();
 
                         //增加时间列
                         if (time.Count > 0)
@@ -2626,53 +2618,53 @@ namespace LaunchPad.ViewModel
                             int count = DateDiff(dt1, DateTime.Now);
                             if (mincount < 5 && count == 0)
                             {
-                                chatms2.TimeIsHide = false;
+                                timeSeparator.TimeIsHide = false;
                             }
 
                             if (mincount > 5 && count == 0)
                             {
-                                chatms2.Everychattime = $"{dt1.ToString("t")}";
-                                chatms2.TimeIsHide = true;
-                                chatms2.StackPaneIsHide = false;
+                                timeSeparator.Everychattime = $"{dt1.ToString("t")}";
+                                timeSeparator.TimeIsHide = true;
+                                timeSeparator.StackPaneIsHide = false;
                             }
 
                             if (count == 1 && mincount < 5)
                             {
-                                chatms2.TimeIsHide = false;
+                                timeSeparator.TimeIsHide = false;
                             }
 
                             if (count == 1 && mincount > 5)
                             {
-                                chatms2.Everychattime = $"昨天{dt1.ToString("t")}";
-                                chatms2.TimeIsHide = true;
-                                chatms2.StackPaneIsHide = false;
+                                timeSeparator.Everychattime = $"昨天{dt1.ToString("t")}";
+                                timeSeparator.TimeIsHide = true;
+                                timeSeparator.StackPaneIsHide = false;
                             }
 
                             if (count > 1 && mincount < 5)
                             {
-                                chatms2.TimeIsHide = false;
-                                chatms2.StackPaneIsHide = true;
+                                timeSeparator.TimeIsHide = false;
+                                timeSeparator.StackPaneIsHide = true;
                             }
 
                             if (count > 1 && mincount > 5)
                             {
-                                chatms2.Everychattime = $"{dt1.ToString("f")}";
-                                chatms2.TimeIsHide = true;
-                                chatms2.StackPaneIsHide = false;
+                                timeSeparator.Everychattime = $"{dt1.ToString("f")}";
+                                timeSeparator.TimeIsHide = true;
+                                timeSeparator.StackPaneIsHide = false;
                             }
 
-                            if (chatms2.TimeIsHide)
+                            if (timeSeparator.TimeIsHide)
                             {
-                                chatms2.AttachModel = new MessageModel();
-                                chatms2.AttachModel.Content = chatms2.Everychattime;
-                                chatms2.AttachModel.MessageType= MessageType.OnlyDisplay;
-                                MessageList.Insert(0, chatms2);
+                                timeSeparator.AttachModel = new MessageModel();
+                                timeSeparator.AttachModel.Content = timeSeparator.Everychattime;
+                                timeSeparator.AttachModel.MessageType= MessageType.OnlyDisplay;
+                                MessageList.Insert(0, timeSeparator);
                             }
                         }
 
-                        Chattime jianjia = new Chattime();
-                        jianjia.Date = res.CreationTime;
-                        time.Add(jianjia);
+                        Chattime chatTime = new Chattime();
+                        chatTime.Date = res.CreationTime;
+                        time.Add(chatTime);
 
                         chatmsg.AttachModel = res;
                         if (res.GroupId != Model.UserLogined.ProjectId)
@@ -2683,7 +2675,7 @@ namespace LaunchPad.ViewModel
                         MessageList.Insert(0, chatmsg);
 
                         // Passes the row that was first before this load began.
-                        OnChatListChanged(chatms3);
+                        OnChatListChanged(firstRowBeforeLoad);
                     }
                 }
                 catch (Exception ex)
@@ -2717,18 +2709,18 @@ namespace LaunchPad.ViewModel
                 // upward paging is turned off.
                 if (reslist.Count<15)
                 {
-                    ishaahistorymessage = false;
+                    hasMoreHistory = false;
                     needLoad = false;
                 }
 
                 // Ascending by numeric id, so messages are appended oldest to newest. The first id
                 // becomes the starting point for older pages.
                 reslist = reslist.OrderBy(x => long.Parse(x.Id)).ToList();
-                topMessageId = reslist.First().Id.ToString();
+                topMessageId = reslist.First().Id;
 
                 // No separator is placed above the first message, or above any message with
                 // exactly the same time.
-                DateTime firdt = reslist.First().CreationTime;
+                DateTime firstTime = reslist.First().CreationTime;
                 int i = 0;
                 foreach (MessageModel res in reslist)
                 {
@@ -2739,70 +2731,70 @@ namespace LaunchPad.ViewModel
                         return;
                     }
 
-                    DateTime PreDt;
+                    DateTime previousTime;
                     if (i != 0)
                     {
-                        PreDt = reslist[i - 1].CreationTime;
+                        previousTime = reslist[i - 1].CreationTime;
                     }
                     else
                     {
-                        PreDt = res.CreationTime;
+                        previousTime = res.CreationTime;
                     }
 
                     ChatMsg chatmsg = new ChatMsg();
 
-                    ChatMsg chatms2 = new ChatMsg();
+                    ChatMsg timeSeparator = new ChatMsg();
 
                     //增加时间列
-                    if (firdt != res.CreationTime)
+                    if (firstTime != res.CreationTime)
                     {
                         // Each message is compared with the one before it. The separator shows
                         // this message's own time and is added just above it.
-                        int mincount = Math.Abs(MinDiff(res.CreationTime, PreDt));
-                        int count = Math.Abs(DateDiff(PreDt, DateTime.Now));
+                        int mincount = Math.Abs(MinDiff(res.CreationTime, previousTime));
+                        int count = Math.Abs(DateDiff(previousTime, DateTime.Now));
                         if (mincount < 5 && count == 0)
                         {
-                            chatms2.TimeIsHide = false;
+                            timeSeparator.TimeIsHide = false;
                         }
 
                         if (mincount > 5 && count == 0)
                         {
-                            chatms2.Everychattime = $"{res.CreationTime.ToString("t")}";
-                            chatms2.TimeIsHide = true;
-                            chatms2.StackPaneIsHide = false;
+                            timeSeparator.Everychattime = $"{res.CreationTime.ToString("t")}";
+                            timeSeparator.TimeIsHide = true;
+                            timeSeparator.StackPaneIsHide = false;
                         }
 
                         if (count == 1 && mincount < 5)
                         {
-                            chatms2.TimeIsHide = false;
+                            timeSeparator.TimeIsHide = false;
                         }
 
                         if (count == 1 && mincount > 5)
                         {
-                            chatms2.Everychattime = $"昨天{res.CreationTime.ToString("t")}";
-                            chatms2.TimeIsHide = true;
-                            chatms2.StackPaneIsHide = false;
+                            timeSeparator.Everychattime = $"昨天{res.CreationTime.ToString("t")}";
+                            timeSeparator.TimeIsHide = true;
+                            timeSeparator.StackPaneIsHide = false;
                         }
 
                         if (count > 1 && mincount < 5)
                         {
-                            chatms2.TimeIsHide = false;
-                            chatms2.StackPaneIsHide = true;
+                            timeSeparator.TimeIsHide = false;
+                            timeSeparator.StackPaneIsHide = true;
                         }
 
                         if (count > 1 && mincount > 5)
                         {
-                            chatms2.Everychattime = $"{res.CreationTime.ToString("f")}";
-                            chatms2.TimeIsHide = true;
-                            chatms2.StackPaneIsHide = false;
+                            timeSeparator.Everychattime = $"{res.CreationTime.ToString("f")}";
+                            timeSeparator.TimeIsHide = true;
+                            timeSeparator.StackPaneIsHide = false;
                         }
 
-                        if (chatms2.TimeIsHide)
+                        if (timeSeparator.TimeIsHide)
                         {
-                            chatms2.AttachModel = new MessageModel();
-                            chatms2.AttachModel.Content = chatms2.Everychattime;
-                            chatms2.AttachModel.MessageType = MessageType.OnlyDisplay;
-                            MessageList.Add(chatms2);
+                            timeSeparator.AttachModel = new MessageModel();
+                            timeSeparator.AttachModel.Content = timeSeparator.Everychattime;
+                            timeSeparator.AttachModel.MessageType = MessageType.OnlyDisplay;
+                            MessageList.Add(timeSeparator);
                             OnChatListChanged(null);
                         }
                     }
@@ -2828,7 +2820,7 @@ namespace LaunchPad.ViewModel
             }
         }
 
-        public bool ishaahistorymessage;
+        public bool hasMoreHistory;
         public bool IsInit;
         public bool IsXiaoyuHasNew;
         public int PicCount;
@@ -2901,13 +2893,13 @@ namespace LaunchPad.ViewModel
                     }
                 }
 
-                var bb =
+                var secondLineSize =
                     g.MeasureString(str2, font);//计算单行宽度
                 if (String.IsNullOrEmpty(str2))
                 {
                     newstr = str1;
                 }
-                else if (bb.Width > 21)//宽度超出21时加省略号
+                else if (secondLineSize.Width > 21)//宽度超出21时加省略号
                 {
                     newstr = str1 + "\n" + str2 + "…";
                 }
