@@ -197,7 +197,7 @@ namespace LaunchPad.ViewModel
             this.DelUserVisibility = false;
             SomethingDetails = "请选择需要删除的群成员";
             DeleteUserCommand = new DelegateCommand();
-            DeleteUserCommand.ExecuteAction = new Action<object>(DeleteUser1);
+            DeleteUserCommand.ExecuteAction = new Action<object>(DeleteSelectedUsers);
             CancelCommand = new DelegateCommand();
             CancelCommand.ExecuteAction = new Action<object>(Cancel);
             TextChangedCommand = new DelegateCommand();
@@ -286,7 +286,7 @@ namespace LaunchPad.ViewModel
         /// 检查是否选中删除用户
         /// </summary>
         /// <param name="parameter"></param>
-        private void DeleteUser1(object parameter)
+        private void DeleteSelectedUsers(object parameter)
         {
             // With nothing checked, the delete button does nothing.
             if(DelUserInfos.Count == 0)

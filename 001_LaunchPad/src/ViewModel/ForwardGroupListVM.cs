@@ -31,10 +31,10 @@ namespace LaunchPad.ViewModel
                 {
                     try
                     {
-                        string userid = str.ToString();
+                        string groupId = str.ToString();
                         foreach (var item in this.ForwardGroups)
                         {
-                            if (item.GroupId == userid)
+                            if (item.GroupId == groupId)
                             {
                                 item.UserIsChecked = false;
                                 // The count is read right after UserIsChecked is cleared. It
@@ -193,7 +193,6 @@ namespace LaunchPad.ViewModel
             TextChangedCommand.ExecuteAction = new Action<object>(TextChanged);
             AllGroupInfos = new BindingList<WechatUserInfo>();
             ForwardGroups = new BindingList<WechatUserInfo>();
-            WechatUserInfo owner = new WechatUserInfo();
             foreach (var item in allgroups)
             {
                 WechatUserInfo wechatUser = new WechatUserInfo();

@@ -185,12 +185,12 @@ namespace LaunchPad.ViewModel
                 // creator gets it.
                 if (Interface.GetProjectTalk(UserLogined.ProjectId).Creator.UserId == UserLogined.UserID)
                 {
-                    UserChatinfos userChatinfos1 = new UserChatinfos();
-                    userChatinfos1.Usericon = MyBitmapUtils.Get("/Resources/shanchuchengyuan.png", UriKind.Relative);
-                    userChatinfos1.UserName = "删除";
-                    userChatinfos1.NickName = "删除";
-                    userChatinfos1.Userid = "-1";
-                    AllUserChatinfos.Insert(0,userChatinfos1);
+                    UserChatinfos deleteEntry = new UserChatinfos();
+                    deleteEntry.Usericon = MyBitmapUtils.Get("/Resources/shanchuchengyuan.png", UriKind.Relative);
+                    deleteEntry.UserName = "删除";
+                    deleteEntry.NickName = "删除";
+                    deleteEntry.Userid = "-1";
+                    AllUserChatinfos.Insert(0,deleteEntry);
                 }           
             }
             catch (Exception)
@@ -209,17 +209,17 @@ namespace LaunchPad.ViewModel
                 // Null text leaves the panel visible but empty.
                 if (WeChatSearchTxt != null)
                 {
-                    foreach (var task in AllUserChatinfos)
+                    foreach (var member in AllUserChatinfos)
                     {
                         // The match is case-sensitive, and the "删除" entry can match like any
                         // member.
-                        if (task.NickName != null && task.NickName.Contains(WeChatSearchTxt))
+                        if (member.NickName != null && member.NickName.Contains(WeChatSearchTxt))
                         {
-                            if (UserChatinfosPart.Contains(task))
+                            if (UserChatinfosPart.Contains(member))
                             {
                                 break;
                             }
-                            UserChatinfosPart.Add(task);
+                            UserChatinfosPart.Add(member);
                         }
                     }
                 }

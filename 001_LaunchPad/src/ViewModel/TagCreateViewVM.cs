@@ -12,7 +12,7 @@ namespace LaunchPad.ViewModel
     /// </summary>
     public class TagCreateViewVM : NotificationObject
     {
-        public TagCreateViewVM(BindingList<TagInfos> allTags)
+        public TagCreateViewVM(BindingList<TagInfos> groupTags)
         {
             AllTags = new BindingList<TagInfos>();
             foreach (var tag in MyServiceProvider.GetService<ApiInterface>().GetMyTags())
@@ -21,7 +21,7 @@ namespace LaunchPad.ViewModel
                 {
                     TagId = tag.Id.ToString(),
                     TagName = tag.TagName,
-                    IsChecked = allTags.Any(c => c.TagName == tag.TagName)
+                    IsChecked = groupTags.Any(c => c.TagName == tag.TagName)
                 });
             }
         }
