@@ -34,7 +34,7 @@ namespace LaunchPad.UIUtils
                 nameof(MeDocumentX),
                 typeof(MessageModel),
                 typeof(MessageParserGrid),
-                new FrameworkPropertyMetadata((object)null, OnMeDocumentXChanged));
+                new FrameworkPropertyMetadata(null, OnMeDocumentXChanged));
 
         /// <summary>
         /// Shared by all instances and reassigned by each constructor; the static FlDoctoEmoji
@@ -156,13 +156,13 @@ namespace LaunchPad.UIUtils
                     var file = info.FileInfos[0];
                     if (file.Type == FileType.Audio)
                     {
-                        AllAudio bs = new AllAudio();
-                        bs.Visibility = Visibility.Visible;
-                        bs.audiotext.Text = info.Content;
+                        AllAudio audioView = new AllAudio();
+                        audioView.Visibility = Visibility.Visible;
+                        audioView.audiotext.Text = info.Content;
                         // The duration gets two apostrophes, e.g. 5 shows as 5''.
-                        bs.audiolength.Text = file.AudioDuration.ToString() + "''";
-                        bs.Tag = file;
-                        parser.AudioGrid.Children.Add(bs);
+                        audioView.audiolength.Text = file.AudioDuration.ToString() + "''";
+                        audioView.Tag = file;
+                        parser.AudioGrid.Children.Add(audioView);
                         // Copy and reply are hidden for audio, so the menu is dropped unless
                         // Delete is still offered.
                         if (parser.DeleteMenu.Visibility != Visibility.Visible)
@@ -180,7 +180,6 @@ namespace LaunchPad.UIUtils
 
                     rtb.Document = new FlowDocument();
                     FlDoctoEmoji(info.Content, rtb.Document, new Paragraph(), 25);
-                    var textrange = new TextRange(rtb.Document.ContentStart, rtb.Document.ContentEnd);
                     // Width is the measured text plus 25 of padding plus 25 per emoji image,
                     // matching the emoji size above. E.g. text measuring 120 with two emoji: 120 +
                     // 25 + 2 × 25 = 195. Blank content measures 10, giving 35.
@@ -606,7 +605,7 @@ namespace LaunchPad.UIUtils
                     {
                         GroupId = UserLogined.ProjectId,
                         MessageType = MessageType.Normal,
-                        Content = win.Editmes.Text.ToString(),
+                        Content = win.Editmes.Text,
                         Id = this.MeDocumentX.Id
                     };
                     MyServiceProvider.GetService<Interface.ApiInterface>().ProjectTalkMessageEdit(messageEdit);
@@ -686,12 +685,12 @@ namespace LaunchPad.UIUtils
             e.Handled = true;
             // The avatar's DataContext must be a ChatMsg whose AttachModel has a Creator.
             var item = (sender as Image).DataContext as ChatMsg;
-            var users = item.AttachModel.Creator;
+            var creator = item.AttachModel.Creator;
             var list = new System.Collections.Generic.List<UserDataModel>();
-            list.Add(new UserDataModel() { NickName = "@" + users.NickName, UserId = users.UserId });
+            list.Add(new UserDataModel() { NickName = "@" + creator.NickName, UserId = creator.UserId });
             // username is kept without the "@" the list entry shows; SelectOneUser adds the prefix
             // itself.
-            username = users.NickName;
+            username = creator.NickName;
             this.userBox.ItemsSource = list;
             this.userPop.IsOpen = true;
             this.Focus();
@@ -709,18 +708,15 @@ namespace LaunchPad.UIUtils
                     return;
                 }
 
-                // 获取光标
-                var selection = mainUC.rtb.Selection.Start;
-
                 // 将选中的@  username插入到当前的光标
-                var other = new Selectuser();
+                var mention = new Selectuser();
                 var oneItem = (UserDataModel)this.userBox.SelectedItem;
-                other.choosename.Content = "@" + username + " ";
-                other.Tag = oneItem;
+                mention.choosename.Content = "@" + username + " ";
+                mention.Tag = oneItem;
                 mainUC.WriteToGroup.Visibility = Visibility.Hidden;
                 // This constructor inserts the mention at the selection start; the caret is then
                 // moved past it. mainUC must be assigned before this runs.
-                var inlineItem = new InlineUIContainer(other, mainUC.rtb.Selection.Start);
+                var inlineItem = new InlineUIContainer(mention, mainUC.rtb.Selection.Start);
                 mainUC.rtb.CaretPosition = inlineItem.ElementEnd;
                 mainUC.rtb.Focus();
                 userPop.IsOpen = false;

@@ -29,17 +29,17 @@ namespace LaunchPad.UIUtils {
         /// awaited in turn, so the blocks keep the FileInfos order.
         /// </summary>
         private static async void OnMeDocumentXChanged(DependencyObject d, DependencyPropertyChangedEventArgs e) {
-            var messageParserGrid = d as MessageReplyParserGrid;
-            var ase = messageParserGrid.MeDocumentX;
-            var richTextBox = messageParserGrid.ContentMessageTextBox;
-            messageParserGrid.UserName.Content = ase.Creator.NickName + " : ";
+            var replyGrid = d as MessageReplyParserGrid;
+            var message = replyGrid.MeDocumentX;
+            var richTextBox = replyGrid.ContentMessageTextBox;
+            replyGrid.UserName.Content = message.Creator.NickName + " : ";
             //普通文本消息
-            if (!string.IsNullOrWhiteSpace(ase.Content))
-                MessageParserGrid.FlDoctoEmoji(ase.Content, richTextBox.Document, new Paragraph(), 25);
+            if (!string.IsNullOrWhiteSpace(message.Content))
+                MessageParserGrid.FlDoctoEmoji(message.Content, richTextBox.Document, new Paragraph(), 25);
 
-            foreach (var arfile in ase.FileInfos) {
-                var arg = await MessageParserGrid.GetAlldoc(arfile);
-                var blockUiContainer = new BlockUIContainer(arg);
+            foreach (var file in message.FileInfos) {
+                var docTile = await MessageParserGrid.GetAlldoc(file);
+                var blockUiContainer = new BlockUIContainer(docTile);
                 richTextBox.Document.Blocks.Add(blockUiContainer);
                 // Set only when there is at least one attachment. Without attachments, the box
                 // keeps its layout width.

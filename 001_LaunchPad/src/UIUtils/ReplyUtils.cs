@@ -28,7 +28,7 @@ namespace LaunchPad.UIUtils
             // Only comments longer than 36 characters are cut and grown: e.g. a 40-character
             // comment becomes its first 35 characters plus "...", 38 in all, and the chip height
             // becomes 60.
-            if (mainUCVM.ReplayComment.ToString().Length > 20 && mainUCVM.ReplayComment.ToString().Length > 36)
+            if (mainUCVM.ReplayComment.Length > 20 && mainUCVM.ReplayComment.Length > 36)
             {
                 quote.Height = 60;
                 mainUCVM.ReplayComment = mainUCVM.ReplayComment.Substring(0, 35)+ "...";
@@ -54,10 +54,10 @@ namespace LaunchPad.UIUtils
             mainUCVM.ReplayComment = message.Creator.NickName + " : " + fileName;
             // From 21 to 36 characters the chip grows to 60 without cutting; over 36 the comment
             // is also cut to 35 characters plus "...".
-            if (mainUCVM.ReplayComment.ToString().Length > 20)
+            if (mainUCVM.ReplayComment.Length > 20)
             {
                 quote.Height = 60;
-                if (mainUCVM.ReplayComment.ToString().Length > 36)
+                if (mainUCVM.ReplayComment.Length > 36)
                 {
                     mainUCVM.ReplayComment = mainUCVM.ReplayComment.Substring(0, 35) + "...";
                 }

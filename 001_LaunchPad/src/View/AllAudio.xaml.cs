@@ -47,7 +47,7 @@ namespace LaunchPad.View
         /// Shared across instances: the icon animation and control of the voice playing now.
         /// </summary>
         private static ImageAnimationController controller;
-        private static AllAudio isPlayAudio = null;
+        private static AllAudio playingAudio = null;
 
         private void Voice_MouseLeftButtonUp(object sender, RoutedEventArgs e)
         {
@@ -59,7 +59,7 @@ namespace LaunchPad.View
                 if (!IsPlay)
                 {
                     //如果上个语音正在播放中，先停止它
-                    if (controller != null && isPlayAudio != null)
+                    if (controller != null && playingAudio != null)
                     {
                         // Frame FrameCount - 2 is the idle icon, the same one AnimationLoaded
                         // shows.
@@ -68,7 +68,7 @@ namespace LaunchPad.View
                         media.Stop();
                         // Lets the earlier control start again on its next click instead of
                         // stopping.
-                        isPlayAudio.IsPlay = false;
+                        playingAudio.IsPlay = false;
                     }
                     GroupAttachModel audio = (GroupAttachModel)this.Tag;
                     media.LoadedBehavior = MediaState.Manual;
@@ -98,7 +98,7 @@ namespace LaunchPad.View
                     controller.Play();
                     media.Play();
                     IsPlay = true;
-                    isPlayAudio = this;
+                    playingAudio = this;
 
                 }
                 else

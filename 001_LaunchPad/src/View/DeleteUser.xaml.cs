@@ -22,7 +22,7 @@ namespace LaunchPad.View
                 tools.Text += item.WechatUserName + ",";
             }
             // Replaces the last comma with "?"; an empty list removes the colon instead.
-            tools.Text = tools.Text.ToString().Substring(0, tools.Text.ToString().Length - 1) + "?";
+            tools.Text = tools.Text.Substring(0, tools.Text.Length - 1) + "?";
         }
 
         private void Grid_MouseLeftButtonDown(object sender, System.Windows.Input.MouseButtonEventArgs e)

@@ -14,7 +14,6 @@ namespace LaunchPad.View
         public EmojiList()
         {
             InitializeComponent();
-            var num = AllEmoji.Items.Count;
         }
 
         private void AllEmoji_SelectionChanged(object sender, SelectionChangedEventArgs e)

@@ -30,7 +30,7 @@ namespace LaunchPad.View
 
         private void Button_Click(object sender, RoutedEventArgs e)
         {
-            Clipboard.SetDataObject(Link.Text.ToString());
+            Clipboard.SetDataObject(Link.Text);
             Tip tip = new Tip("讨论邀请已复制到剪贴板");
             tip.ShowAndAutoClose();
             Close();
@@ -49,9 +49,8 @@ namespace LaunchPad.View
 
         private void Button_Click_2(object sender, RoutedEventArgs e)
         {
-            // Fetches the QR code again rather than reusing the displayed one; the cast throws if
-            // the result is not a BitmapSource.
-            Clipboard.SetImage((BitmapSource)Interface.GetWechatShareQrcode(Projectid));
+            // Fetches the QR code again rather than reusing the displayed one.
+            Clipboard.SetImage(Interface.GetWechatShareQrcode(Projectid));
             Tip tip = new Tip("复制成功，快去转发吧");
             tip.ShowAndAutoClose();
             Close();

@@ -14,8 +14,7 @@ namespace LaunchPad.View
         public LoginInfoUC()
         {
             InitializeComponent();
-            LoginVM loginVM = new LoginVM();
-            DataContext = loginVM;
+            DataContext = new LoginVM();
         }
     }
 }

@@ -72,7 +72,7 @@ namespace LaunchPad.View
             catch (Exception ex)
             {
                 LogUtils.ErrorLogTxt(ex);
-                MessageBox.Show(ex.Message.ToString());
+                MessageBox.Show(ex.Message);
             }
 
         }

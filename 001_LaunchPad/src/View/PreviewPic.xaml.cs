@@ -23,21 +23,20 @@ namespace LaunchPad.View
         {
             InitializeComponent();
             Interface = MyServiceProvider.GetService<ApiInterface>();
-            var imagestr = Interface.GetFileOssPath(docinfo.AttachmentId);
+            var imageUrl = Interface.GetFileOssPath(docinfo.AttachmentId);
             System.Net.WebClient MyWebClient = new System.Net.WebClient();
-            Byte[] pageData = MyWebClient.DownloadData(imagestr);
-            Pic.Source = ByteToImage(pageData);
+            Byte[] imageData = MyWebClient.DownloadData(imageUrl);
+            Pic.Source = ByteToImage(imageData);
             if (Pic.Source == null)
             {
                 return;
             }
-            var ww = Pic.Source.Width;
-            var hh = Pic.Source.Height;
+            var imageWidth = Pic.Source.Width;
             // MaxWidth stops the user from resizing the window wider than the image.
-            this.MaxWidth = ww;
+            this.MaxWidth = imageWidth;
             // The width is the image width minus 40, kept between 300 and 1200. For example, 1000
             // gives 960, 250 gives 300 and 2000 gives 1200.
-            this.Width = ww - 40 < 300 ? 300 : ww - 40;
+            this.Width = imageWidth - 40 < 300 ? 300 : imageWidth - 40;
 
 
             if (this.Width > 1200)
@@ -58,17 +57,17 @@ namespace LaunchPad.View
 
             InitializeComponent();
             Interface = MyServiceProvider.GetService<ApiInterface>();
-            var imagestr = Interface.GetFileOssPath(attachmentId);
+            var imageUrl = Interface.GetFileOssPath(attachmentId);
             System.Net.WebClient MyWebClient = new System.Net.WebClient();
-            Byte[] pageData = MyWebClient.DownloadData(imagestr);
-            Pic.Source = ByteToImage(pageData);
+            Byte[] imageData = MyWebClient.DownloadData(imageUrl);
+            Pic.Source = ByteToImage(imageData);
             if (Pic.Source == null)
             {
                 return;
             }
-            var ww = Pic.Source.Width;
+            var imageWidth = Pic.Source.Width;
             // Same sizing rule as the other constructor, but with no MaxWidth cap.
-            this.Width = ww - 40 < 300 ? 300 : ww - 40;
+            this.Width = imageWidth - 40 < 300 ? 300 : imageWidth - 40;
 
 
             if (this.Width > 1200)

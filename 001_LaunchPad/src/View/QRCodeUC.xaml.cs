@@ -13,8 +13,7 @@ namespace LaunchPad.View
         {
             InitializeComponent();
             // Each instance gets its own LoginVM as data context.
-            LoginVM logUC = new LoginVM();
-            DataContext = logUC;
+            DataContext = new LoginVM();
             
         }
 

@@ -15,20 +15,20 @@ namespace LaunchPad.View
         /// <summary>
         /// The group's invitation QR code, shown and copied.
         /// </summary>
-        public BitmapImage bi = null;
+        public BitmapImage qrCodeImage = null;
         public ShareCode(string projectid)
         {
             InitializeComponent();
-            bi = MyServiceProvider.GetService<ApiInterface>().GetWechatShareQrcode(projectid);
-            AppletsPic.Source = bi;
+            qrCodeImage = MyServiceProvider.GetService<ApiInterface>().GetWechatShareQrcode(projectid);
+            AppletsPic.Source = qrCodeImage;
         }
 
         /// <summary>
-        /// Copies whatever image bi holds at click time to the clipboard.
+        /// Copies whatever image qrCodeImage holds at click time to the clipboard.
         /// </summary>
         private void Button_Click(object sender, RoutedEventArgs e)
         {
-            Clipboard.SetImage(bi);
+            Clipboard.SetImage(qrCodeImage);
             MessageBox.Show("复制成功，快去转发吧");
         }
     }

@@ -39,15 +39,15 @@ namespace LaunchPad.View
         /// </summary>
         private void Button_Click(object sender, RoutedEventArgs e)
         {
-            int len = 0;
+            int checkedCount = 0;
             foreach (TagInfos item in tagCreateVM.AllTags)
             {
                 if (item.IsChecked)
                 {
-                    len++;
+                    checkedCount++;
                 }
             }
-            if (len > 5)
+            if (checkedCount > 5)
             {
                 Tip tipTool = new Tip("最多五个标签");
                 tipTool.ShowAndAutoClose();
@@ -105,10 +105,10 @@ namespace LaunchPad.View
                         return;
                     }
                     var model = new TagInfos();
-                    model.TagName = NewTag.Text.ToString();
+                    model.TagName = NewTag.Text;
                     model.IsChecked = true;
                     UserTagsModel userTags = new UserTagsModel();
-                    userTags.TagName = NewTag.Text.ToString();
+                    userTags.TagName = NewTag.Text;
                     // If this call fails, a tip shows: no tag is added and the box keeps its text.
                     var result = Interface.UserTagCreate(userTags);
                     if (result.Id == 0)
@@ -159,10 +159,10 @@ namespace LaunchPad.View
                             return;
                         }
                         var model = new TagInfos();
-                        model.TagName = NewTag.Text.ToString();
+                        model.TagName = NewTag.Text;
                         model.IsChecked = true;
                         UserTagsModel userTags = new UserTagsModel();
-                        userTags.TagName = NewTag.Text.ToString();
+                        userTags.TagName = NewTag.Text;
                         var result = Interface.UserTagCreate(userTags);
                         model.TagId = result.Id.ToString();
                         tagCreateVM.AllTags.Add(model);

@@ -20,10 +20,10 @@ namespace LaunchPad.View
             // long.Parse throw.
             ProgramInstallerSize.Text = ((long.Parse(info.SizeTxt)) / (1024.0 * 1024)).ToString("f2") + "MB";
             // Each '#'-separated part gets its own line, and a trailing '#' adds an empty line.
-            string[] arr = info.UpdateDescription.Split('#');
-            foreach (string i in arr)
+            string[] lines = info.UpdateDescription.Split('#');
+            foreach (string line in lines)
             {
-                UpdateDetail.Inlines.Add(new Run(i));
+                UpdateDetail.Inlines.Add(new Run(line));
                 UpdateDetail.Inlines.Add(new LineBreak());
             }
         }
