@@ -9,8 +9,6 @@ namespace LocalUpdater.Model
         public static string serviceadress = UrlFind();
         public static string UrlFind()
         {
-            //先找路径
-            Configuration config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
             return ConfigurationManager.AppSettings["ServerUrl"].ToString();
         }
 

@@ -1,6 +1,8 @@
 namespace LocalUpdater.Model
 {
-    //这个枚举类名叫UpgradeState，成员是Force、Remind、NoRemind
+    /// <summary>
+    /// 升级状态：强制更新/提醒更新/不更新
+    /// </summary>
     public enum UpgradeState
     {
         Force,

@@ -45,7 +45,7 @@ namespace LocalUpdater.Utils
             }
             catch (Exception e)
             {
-                //写日志失败时不再抛出，以免记录异常时程序崩溃
+                //写日志失败时不抛出，以免记录异常时程序崩溃
             }
         }
     }

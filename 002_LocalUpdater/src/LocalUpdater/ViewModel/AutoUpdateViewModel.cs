@@ -84,23 +84,23 @@ namespace LocalUpdater.ViewModel
 
         #region 绑定命令
 
-        #region 添加文件-AddFilesCommand
+        #region 关闭升级窗口-CloseAutoUpdateCommand
 
         /// <summary>
-        /// 添加文件命令是否启用验证
+        /// 命令是否可用
         /// </summary>
         /// <returns></returns>
-        private bool CanUpdateNameExecute()
+        private bool CanCommandExecute()
         {
             return true;
         }
 
         /// <summary>
-        /// 添加文件命令
+        /// 关闭升级窗口命令
         /// </summary>
-        public ICommand AddFilesCommand
+        public ICommand CloseAutoUpdateCommand
         {
-            get { return new BindingCommand(CloseAutoUpdate, CanUpdateNameExecute); }
+            get { return new BindingCommand(CloseAutoUpdate, CanCommandExecute); }
         }
 
         #endregion
@@ -112,7 +112,7 @@ namespace LocalUpdater.ViewModel
         /// </summary>
         public ICommand OpenZallaTiaCommand
         {
-            get { return new BindingCommand(OpenZallaTia, CanUpdateNameExecute); }
+            get { return new BindingCommand(OpenZallaTia, CanCommandExecute); }
         }
 
         #endregion
@@ -218,9 +218,6 @@ namespace LocalUpdater.ViewModel
                 //获取exe文件路径
                 string dir = AppDomain.CurrentDomain.SetupInformation.ApplicationBase;
 
-                //获取程序目录下zip文件路径
-                string xmlpath = System.IO.Path.Combine(dir, "ZallaTia.zip");
-
                 //定义zip文件位置
                 string mydocpath = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "ZallaTia.zip");
 
@@ -276,13 +273,13 @@ namespace LocalUpdater.ViewModel
                     {
                         using (WebResponse response = (WebRequest.Create(newversion.AutoUpgradeUrl) as HttpWebRequest).GetResponse())
                         using (Stream stream = response.GetResponseStream())
-                        using (Stream FileStream = new FileStream(mydocpath, FileMode.Create))
+                        using (Stream fileStream = new FileStream(mydocpath, FileMode.Create))
                         {
                             byte[] byteArry = new byte[1024];
                             int contentSize = stream.Read(byteArry, 0, byteArry.Length);
                             while (contentSize > 0)
                             {
-                                FileStream.Write(byteArry, 0, contentSize);
+                                fileStream.Write(byteArry, 0, contentSize);
                                 contentSize = stream.Read(byteArry, 0, byteArry.Length);
                             }
                         }
@@ -354,12 +351,11 @@ namespace LocalUpdater.ViewModel
 
                         //替换version文件
                         XmlDocument doc = new XmlDocument();
-                        string xmlPath = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "LocalVersion.xml"); ;
+                        string xmlPath = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "LocalVersion.xml");
                         doc.Load(xmlPath);
                         XmlNode root = doc.SelectSingleNode("Config");
                         foreach (XmlNode child in root.ChildNodes)
                         {
-                            XmlElement xe = (XmlElement)child;
                             child.InnerText = newversion.NewVersion;
                         }
                         doc.Save(xmlPath);
@@ -463,7 +459,7 @@ namespace LocalUpdater.ViewModel
             {
                 if (pair.Key.Equals(key))
                 {
-                    value = pair.Value.ToString();
+                    value = pair.Value;
                     break;
                 }
             }
