@@ -3,7 +3,6 @@ using LaunchPad.Service;
 using LaunchPad.Utilities;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Media.Imaging;
 
 namespace LaunchPad.View
 {
